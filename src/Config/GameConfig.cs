@@ -1,0 +1,11 @@
+using System;
+using RenteNor.Config;
+using RenteNor.Singleton;
+
+namespace Config
+{
+    [Serializable]
+    public class GameConfig: DefaultGameConfig
+    {
+    }
+}

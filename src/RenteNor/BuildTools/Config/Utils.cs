@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace RenteNor.BuildTools.Config
+{
+  public class Utils
+  {
+    public static string Capitialize(string s)
+    {
+      if (string.IsNullOrEmpty(s))
+      {
+        return string.Empty;
+      }
+
+      return char.ToUpper(s[0]) + s.Substring(1);
+    }
+  }
+}

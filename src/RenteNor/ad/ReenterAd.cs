@@ -1,0 +1,40 @@
+using RenteNor.Android;
+using RenteNor.BuildTools.Config;
+using RenteNor.Config;
+using RenteNor.Singleton;
+using RenteNor.Thread;
+using UnityEngine;
+
+namespace RenteNor.ad
+{
+  public class ReenterAd : SingletonMonoBehaviour<ReenterAd>
+  {
+    private ApplicationStateListener stateListener;
+
+    public void Init()
+    {
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+      DontDestroyOnLoad(gameObject);
+
+      UnityMainThreadDispatcher.Instance.Enqueue(() =>
+      {
+      });
+
+      UnityMainThreadDispatcher.Instance.Enqueue(() =>
+      {
+      });
+
+      stateListener = new ApplicationStateListener();
+
+      AppConfig appConfig = AppConfig.Instance;
+
+      AndroidJavaClass unityPlayer = new AndroidJavaClass("cn.jalrorio.game.android.MyApplication");
+
+      unityPlayer.CallStatic("setStateListener", stateListener);
+    }
+  }
+}

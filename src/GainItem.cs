@@ -5,7 +5,6 @@
  */
 using RenteNor.Singleton;
 using System.Text;
-using RenteNor.Heros;
 using UnityEngine.UI;
 using UnityEngine;
 

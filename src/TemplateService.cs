@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Template;
+using TemplateData = Template.TemplateData;
 using UnityEngine;
 
 public class TemplateService

@@ -38,7 +38,7 @@ public class InitListener : ATSDKInitListener
 }
 
 
-public class UparpuAdAdapter : IAdAdapter
+public class UparpuAdAdapter : IAdAdapter, IQueueAdAdapter
 {
     public bool bannerLoaded = false;
     private AdConfig _adConfig;
@@ -134,6 +134,18 @@ public class UparpuAdAdapter : IAdAdapter
         // failure, video failure or close.
         _interstitialCallback.isBusy = true;
         ATInterstitialAd.Instance.loadInterstitialAd(_adConfig.interstitialID, extra);
+    }
+
+    public void preloadRewardVideoAd(string placementID, AdLoadListener listener)
+    {
+        if (!initialized || ATRewardedVideo.Instance.hasAdReady(placementID)) return;
+        ATRewardedVideo.Instance.loadVideoAd(placementID, new Dictionary<string, string>());
+    }
+
+    public void preloadInterstitialAd(string placementID, AdLoadListener listener)
+    {
+        if (!initialized || ATInterstitialAd.Instance.hasInterstitialAdReady(placementID)) return;
+        ATInterstitialAd.Instance.loadInterstitialAd(placementID, new Dictionary<string, string>());
     }
 
     public void hideBanner()

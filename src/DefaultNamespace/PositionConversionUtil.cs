@@ -8,7 +8,7 @@ namespace DefaultNamespace
 {
     public class PositionConversionUtil
     {
-        public static Vector3 WorldToCanvasPosition(Camera camera, Canvas canvas, Vector3 position)
+        public static Vector3 WorldToCanvasPosition(UnityEngine.Camera camera, Canvas canvas, Vector3 position)
         {
             Vector3 viewport = camera.WorldToViewportPoint(position);  
             viewport.z = camera.WorldToViewportPoint(((RectTransform) canvas.transform.GetChild(0)).transform.position).z;

@@ -168,7 +168,7 @@ namespace merge {
                 } else if (infoGridData.squadId != _selectGridData.squadId){
                     tips.Show(_selectGridData.level, MoveSquadTips.PlaceInfo.Change, position);
                 } else if (infoGridData.squadId == _selectGridData.squadId) {
-                    tips.Show(_selectGridData.level, (_selectGridData.level == infoGridData.level) ? MoveSquadTips.PlaceInfo.Mergeable : MoveSquadTips.PlaceInfo.NotSameLevel, position);
+                    tips.Show(_selectGridData.level, (_selectGridData.level == infoGridData.level) ? MoveSquadTips.PlaceInfo.Up : MoveSquadTips.PlaceInfo.No, position);
                 }
 
                 SingletonMonoBehaviour<BattleController>.Instance.PlayerTroop.gridContainer.HighlightGrid(_currentGrid, 0.0f);

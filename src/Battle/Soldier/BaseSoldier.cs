@@ -14,7 +14,7 @@ using Random = UnityEngine.Random;
 
 namespace Battle.Soldier
 {
-    public class BaseSoldier : MonoBehaviour
+    public partial class BaseSoldier : MonoBehaviour
     {
 
         

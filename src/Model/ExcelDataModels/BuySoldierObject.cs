@@ -6,6 +6,6 @@ using Template.TemplateData;
 namespace Model.ExcelDataModels {
 	public class BuySoldierObject : TemplateObject {
 		//价格
-		[AttributeColumnNumAttribute(1)] public int price;
+		[AttributeColumnNum(1)] public int price;
 	}
 }

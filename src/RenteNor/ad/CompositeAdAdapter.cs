@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using RenteNor.BuildTools.Config;
 using RenteNor.Config;
 using RenteNor.Utils;
 using UnityEngine;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using RenteNor.BuildTools.Config;
 using RenteNor.Config;
 using RenteNor.Utils;
 using UnityEngine;
@@ -54,7 +55,7 @@ namespace RenteNor.ad
         {
           map[adID] = new AdConfig();
           map[adID].adID = adID;
-          map[adID].testDevices = this.getConfig().testDevices;
+          map[adID].testDevices = this.getConfig()?.testDevices;
         }
 
         var adConfig = map[adID];

@@ -1,6 +1,6 @@
 using System;
 using DefaultNamespace;
-using Framework;
+using ExcelDataModels = Model.ExcelDataModels;
 using RenteNor.Singleton;
 using Model;
 using UI.UiControllers;
@@ -85,7 +85,7 @@ namespace UI.CustomView
         
         private void GetDailyBestGoodsList()
         {
-            var content = PlayerPrefs.GetString(PlayerPrefKeyDefine.DAILY_BEST_GOODS_LIST_KEY, "");
+            var content = PlayerPrefs.GetString(Global.DAILY_BEST_GOODS_LIST_KEY, "");
             Debug.Log(content);
             if (string.IsNullOrEmpty(content))
             {
@@ -147,7 +147,7 @@ namespace UI.CustomView
 
         private void SaveDailyBestGoods()
         {
-            PlayerPrefs.SetString(PlayerPrefKeyDefine.DAILY_BEST_GOODS_LIST_KEY, JsonUtility.ToJson(_dailyBestGoodsList));
+            PlayerPrefs.SetString(Global.DAILY_BEST_GOODS_LIST_KEY, JsonUtility.ToJson(_dailyBestGoodsList));
         }
 
         public void InitView()

@@ -1,7 +1,7 @@
 using System;
 using DefaultNamespace;
-using Framework;
 using RenteNor.Singleton;
+using UI.UiControllers;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -104,7 +104,7 @@ namespace UI.CustomView
 
         private void GetFreeZoneGoodsInfo()
         {
-            var content = PlayerPrefs.GetString(PlayerPrefKeyDefine.FREE_ZONE_GOODS_LIST_KEY, "");
+            var content = PlayerPrefs.GetString(Global.FREE_ZONE_GOODS_LIST_KEY, "");
             if (string.IsNullOrEmpty(content))
             {
                 _goodsInfos = new[] {NOT_BUY,NOT_BUY,NOT_BUY,((int)(SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.GetBuySoldierCost() * 1.9)) + ""};
@@ -168,7 +168,7 @@ namespace UI.CustomView
 
         private void SaveFreeZoneGoods()
         {
-            PlayerPrefs.SetString(PlayerPrefKeyDefine.FREE_ZONE_GOODS_LIST_KEY, ParseGoodsInfo());
+            PlayerPrefs.SetString(Global.FREE_ZONE_GOODS_LIST_KEY, ParseGoodsInfo());
         }
         
         public void InitView()

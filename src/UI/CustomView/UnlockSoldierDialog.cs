@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DefaultNamespace;
 using DG.Tweening;
-using Framework;
 using RenteNor.Singleton;
 using UI;
 using UI.UiControllers;

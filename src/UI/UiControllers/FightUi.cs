@@ -148,13 +148,13 @@ namespace UI.UiControllers
 
             if (!win)
             {
-                Camera.main.transform.GetChild(0).gameObject.SetActive(true);
-                Camera.main.transform.GetChild(0).GetComponent<ParticleSystem>().Play();
+                UnityEngine.Camera.main.transform.GetChild(0).gameObject.SetActive(true);
+                UnityEngine.Camera.main.transform.GetChild(0).GetComponent<ParticleSystem>().Play();
             }
             else
             {
-                Camera.main.transform.GetChild(1).gameObject.SetActive(true);
-                Camera.main.transform.GetChild(1).GetComponent<ParticleSystem>().Play();
+                UnityEngine.Camera.main.transform.GetChild(1).gameObject.SetActive(true);
+                UnityEngine.Camera.main.transform.GetChild(1).GetComponent<ParticleSystem>().Play();
             }
 
             _titleRectTransform.gameObject.SetActive(true);

@@ -1,3 +1,5 @@
+using Battle.Controller;
+using Data;
 using DefaultNamespace;
 using DG.Tweening;
 using RenteNor.Config;
@@ -6,8 +8,7 @@ using merge;
 using UI.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
-using ConfigManager = Config.ConfigManager;
+using ConfigManager = RenteNor.Config.ConfigManager<Config.ArmyClashConfig>;
 
 namespace UI.UiControllers
 {

@@ -10,8 +10,7 @@ using UI.CustomView;
 using UI.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
-using ConfigManager = Config.ConfigManager;
+using ConfigManager = RenteNor.Config.ConfigManager<Config.ArmyClashConfig>;
 using TemplateManager = Config.TemplateManager;
 
 namespace UI.UiControllers

@@ -65,7 +65,7 @@ namespace UI.Utils
         public DailyTaskModel GetDailyTask()
         {
             DailyTaskModel dailyTaskModel = null;
-            var jsonStr = PlayerPrefs.GetString(DAILY_TASK_KEY, "");
+            var jsonStr = PlayerPrefs.GetString(Global.DAILY_TASK_KEY, "");
             if (jsonStr.Equals(""))
             {
                 dailyTaskModel = GetNewTasks();
@@ -82,10 +82,10 @@ namespace UI.Utils
         public DailyTaskModel GetDailyRecTask()
         {
             DailyTaskModel dailyTaskModel = new DailyTaskModel();
-            var jsonStr = PlayerPrefs.GetString(DAILY_TASK_KEY + "_REC", "");
+            var jsonStr = PlayerPrefs.GetString(Global.DAILY_TASK_KEY + "_REC", "");
             if (jsonStr.Equals(""))
             {
-                jsonStr = PlayerPrefs.GetString(DAILY_TASK_KEY, "");
+                jsonStr = PlayerPrefs.GetString(Global.DAILY_TASK_KEY, "");
                 SaveRec(jsonStr);
             }
             dailyTaskModel = JsonUtility.FromJson<DailyTaskModel>(jsonStr);
@@ -194,14 +194,14 @@ namespace UI.Utils
             _seconds = 24 * 60 * 60 - date.Hour * 60 * 60 - date.Minute * 60 - date.Second;
             var day = DateTime.Today.ToShortDateString();
             _lastLoginDay = day;
-            PlayerPrefs.SetString(LAST_PLAY_GAME_TIME_KEY, _lastLoginDay);
+            PlayerPrefs.SetString(Global.LAST_PLAY_GAME_TIME_KEY, _lastLoginDay);
             RefreshTask();
         }
 
         private bool NeedRefreshTask()
         {
             var day = DateTime.Today.ToShortDateString();
-            _lastLoginDay = PlayerPrefs.GetString(LAST_PLAY_GAME_TIME_KEY, "");
+            _lastLoginDay = PlayerPrefs.GetString(Global.LAST_PLAY_GAME_TIME_KEY, "");
 
             return !_lastLoginDay.Equals(day);
         }
@@ -215,12 +215,12 @@ namespace UI.Utils
 
         private void SaveRec(string jsonStr)
         {
-            PlayerPrefs.SetString(DAILY_TASK_KEY + "_REC", jsonStr);
+            PlayerPrefs.SetString(Global.DAILY_TASK_KEY + "_REC", jsonStr);
         }
 
         public void SaveDailyTask(string jsonStr)
         {
-            PlayerPrefs.SetString(DAILY_TASK_KEY, jsonStr);
+            PlayerPrefs.SetString(Global.DAILY_TASK_KEY, jsonStr);
         }
 
         /// <summary>

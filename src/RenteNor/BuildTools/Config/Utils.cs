@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace RenteNor.BuildTools.Config
 {
-  public class Utils
+  public static class Utils
   {
-    public static string Capitialize(string s)
+    public static string Capitialize(this string s)
     {
       if (string.IsNullOrEmpty(s))
       {

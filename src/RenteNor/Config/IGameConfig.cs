@@ -1,0 +1,17 @@
+namespace RenteNor.Config
+{
+  public interface IGameConfig
+  {
+    string getUserLabel();
+
+    int getLabelRatio();
+
+    int getAdLoadInterval();
+
+    bool shouldPreloadAdBeforeShow();
+
+    bool shouldPreloadAdAfterClose();
+
+    bool shouldPreLoadBeforeCheck();
+  }
+}

@@ -1,0 +1,8 @@
+namespace RenteNor.ad
+{
+  public enum AdType
+  {
+    INTERSTETIAL_AD,
+    REWARD_AD
+  }
+}

@@ -1,0 +1,6 @@
+namespace RenteNor.ad
+{
+  public delegate void TTListenerParams1(string codeID);
+
+  public delegate void TTListenerParams2(string codeID, string message);
+}

@@ -64,9 +64,9 @@ namespace Host
             BuildSoldiers();
 
             BuildMainCamera();
-            Go("Directional Light", null, new Vector3(0, 20, 0)).AddComponent<Light>();
-            var sun = Go("Sun", null, new Vector3(0, 40, 0)).AddComponent<SunControl>();
-            sun.sunRotationSpeed_y = 1f;
+            var sun = Go("Sun", null, new Vector3(0, 40, 0));
+            sun.AddComponent<Light>();
+            sun.AddComponent<SunControl>().sunRotationSpeed_y = 1f;
             var clouds = Go("Clouds", null, new Vector3(0, 25, 30)).AddComponent<CloudsControl>();
             clouds.cloudsMoveSpeed_x = 0.2f;
             Go("EventSystem").AddComponent<EventSystem>();

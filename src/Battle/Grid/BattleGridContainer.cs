@@ -12,7 +12,7 @@ namespace Battle.Grid
     /// </summary>
     public class BattleGridContainer : MonoBehaviour, SoldierContainer
     {
-        private readonly BattleGrid[,] _grids = new BattleGrid[Global.GRID_ROWS, Global.GRID_COLS];
+        private readonly BattleGrid[] _grids = new BattleGrid[Global.GRID_ROWS * Global.GRID_COLS];
         private BattleGrid _highlightGrid;
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Battle.Grid
         {
             foreach (BattleGrid grid in GetComponentsInChildren<BattleGrid>(true))
             {
-                _grids[grid.row, grid.col] = grid;
+                _grids[grid.row * Global.GRID_COLS + grid.col] = grid;
                 grid.Squad = null;
                 grid.Available = false;
                 grid.Mergeable = false;
@@ -36,7 +36,7 @@ namespace Battle.Grid
 
         public BattleGrid GetGrid(int row, int col)
         {
-            return _grids[row, col];
+            return _grids[row * Global.GRID_COLS + col];
         }
 
         /// <summary>

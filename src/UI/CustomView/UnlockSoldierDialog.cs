@@ -30,7 +30,7 @@ namespace UI.CustomView
 
         private void InitView()
         {
-            _soldierCardsView = transform.GetComponentInChildren<SoldierCardsView>();
+            _soldierCardsView = transform.GetComponentInChildren<SoldierCardsView>(true);
             _soldiers = SingletonMonoBehaviour<Config.TemplateManager>.Instance.GetAllUnLockSoldiers(out var squads);
             //初始化卡牌
             _soldierCardsView.InitView(squads);

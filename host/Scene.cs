@@ -312,6 +312,7 @@ namespace Host
             {
                 var fx = Panel("victory_fx_" + (i + 1), effects.transform, 0, 0, 100, 100);
                 fx.AddComponent<ParticleSystem>();
+                fx.AddComponent<ParticleSystemRenderer>();
                 fx.AddComponent<UI.Effect>();
                 fx.SetActive(false);
                 victoryEffects[i] = fx;
@@ -395,6 +396,7 @@ namespace Host
                 best.gridNotEnoughObjs[i] = Panel("grid_not_enough", item, 0, -100, 280, 50);
                 best.timeObjs[i] = Panel("bought", item, 0, -160, 280, 80);
                 best.timeCdObjs[i] = Label("cd_text", Panel("cd", item, 0, -160, 280, 80).transform, "-1", 0, 0);
+                best.timeCdObjs[i].transform.parent.gameObject.SetActive(false);    // shown only while the cool-down runs
                 best.buttonObjs[i] = Btn("button", item, 0, -160, 280, 80, () => best.OnButtonClick(index));
             }
 
@@ -412,6 +414,7 @@ namespace Host
                 if (i == 2) free.coinText = Label("coin_text", item, "", 0, 60);
                 free.freeTipsObjs[i] = Panel("free_tips", item, 0, -100, 280, 50);
                 free.gridNotEnoughObjs[i] = Panel("grid_not_enough", item, 0, -100, 280, 50);
+                free.gridNotEnoughObjs[i].SetActive(i < 2);                         // the coins slot needs no grid
                 var time = Panel("time", item, 0, -160, 280, 80);
                 free.timeObjs[i] = time;
                 free.timeTexts[i] = Label("time_text", time.transform, "", 0, 0);

@@ -24,7 +24,7 @@ public class ErrorReport
         if (instance == null)
         {
             instance = new ErrorReport();
-            instance.Init("https://errors.example/report");
+            instance.Init(Environment.GetEnvironmentVariable("ERROR_REPORT_URL") ?? "https://errors.example/report");
         }
         return instance;
     }

@@ -672,7 +672,7 @@ namespace DefaultNamespace
             (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         /// <summary>
-        /// The same day eight hours later, used only by TimeMillis.
+        /// The same day eight hours later: the epoch as a UTC+8 clock reads it. Not read any more.
         /// </summary>
         private readonly DateTime Jan1stBeiJing1970 = new DateTime
             (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
@@ -682,9 +682,9 @@ namespace DefaultNamespace
         /// </summary>
         private long CurrentTimeMillis() => (long)(DateTime.UtcNow - Jan1st1970).TotalSeconds;
         /// <summary>
-        /// Whole seconds from Jan1stBeiJing1970 to the given value, truncated. Init passes the
-        /// parsed saved start here.
+        /// Whole seconds since Jan1st1970 of the given local time, truncated, on the same scale as
+        /// CurrentTimeMillis in any time zone. Init passes the parsed saved start here.
         /// </summary>
-        private long TimeMillis(DateTime data) => (long) (data - Jan1stBeiJing1970).TotalSeconds;
+        private long TimeMillis(DateTime data) => (long) (data.ToUniversalTime() - Jan1st1970).TotalSeconds;
     }
 }

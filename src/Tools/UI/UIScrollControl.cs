@@ -12,14 +12,17 @@ namespace Tools.UI
         private readonly List<GameObject> _items = new List<GameObject>();
         private int _count;
         private float _itemHeight;
+        private Action<int, GameObject> _init;
 
         /// <summary>
-        /// 生成 count 个条目（已有的条目复用），并用 init(序号, 条目) 填充每一个
+        /// 生成 count 个条目（已有的条目复用），由 RefreshLayoutUI 用 init(序号, 条目) 填充每一个
+        /// （列表隐藏时条目的 Awake 还没运行，要等显示后再填充）
         /// </summary>
         public void OpenControl(GameObject prefab, int count, float itemHeight, Action<int, GameObject> init)
         {
             _count = count;
             _itemHeight = itemHeight;
+            _init = init;
 
             while (_items.Count < count)
             {
@@ -29,18 +32,16 @@ namespace Tools.UI
             for (int i = 0; i < _items.Count; i++)
             {
                 _items[i].SetActive(i < count);
-
-                if (i < count)
-                {
-                    init(i, _items[i]);
-                }
             }
 
-            RefreshLayoutUI();
+            if (gameObject.activeInHierarchy)
+            {
+                RefreshLayoutUI();
+            }
         }
 
         /// <summary>
-        /// 条目自上而下排列，内容高度随条目数
+        /// 填充条目，自上而下排列，内容高度随条目数
         /// </summary>
         public void RefreshLayoutUI()
         {
@@ -52,6 +53,7 @@ namespace Tools.UI
                 var item = (RectTransform) _items[i].transform;
                 item.anchorMin = item.anchorMax = item.pivot = new Vector2(0.5f, 1f);
                 item.anchoredPosition = new Vector2(0, -i * _itemHeight);
+                _init(i, _items[i]);
             }
         }
 

@@ -23,7 +23,7 @@ namespace UI.CustomView
         {
             CollectNames(squads);
             CollectSprites(squads);
-            _items = GetComponentsInChildren<SoldierCardsViewItem>();
+            _items = GetComponentsInChildren<SoldierCardsViewItem>(true);
             for (int i = 0; i < _items.Length; i++)
             {
                 _items[i].InitViewContent(_names,_sprites);

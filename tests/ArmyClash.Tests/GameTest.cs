@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,10 @@ namespace ArmyClash.Tests
         protected void Start(Action prepareSave = null)
         {
             Engine.Reset();
+            // what a new process starts without: the game's own statics outside the scene
+            ResetStatic(typeof(RenteNor.Config.ConfigManager<Config.ArmyClashConfig>), "instance", null);
+            ResetStatic(typeof(ErrorReport), "instance", null);
+            ResetStatic(typeof(IOSVibratePlugin), "lastVibrateTime", 0f);
             PlayerPrefs.FilePath = null;
             prepareSave?.Invoke();
             Scene.Build();
@@ -27,6 +32,9 @@ namespace ArmyClash.Tests
         }
 
         protected string Run(string line) => Host.Run(line);
+
+        static void ResetStatic(Type type, string field, object value) =>
+            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
 
         public void Dispose() => Engine.Reset();
     }

@@ -113,7 +113,9 @@ namespace ArmyClash.Tests
         {
             OpenShop();
             Run("call ShopUIDailyBestGoodsView OnButtonClick 2");
+            Run("wait 1");
             Run("call ShopUi Back");
+            Assert.Contains(",1]", PlayerPrefs.GetString(Global.DAILY_BEST_GOODS_LIST_KEY));
             var keys = new[] { "playerData", Global.DAILY_BEST_GOODS_LIST_KEY, BestGoodsStart, BestGoodsCdStart };
             var saved = keys.Select(k => PlayerPrefs.GetString(k)).ToArray();
             Action restore = () => { for (int i = 0; i < keys.Length; i++) PlayerPrefs.SetString(keys[i], saved[i]); };

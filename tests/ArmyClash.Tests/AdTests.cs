@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Config;
 using Data;
 using DefaultNamespace;
 using RenteNor.ad;
-using RenteNor.Config;
 using UnityEngine;
 using Xunit;
 using static DefaultNamespace.PlayAdManager;
@@ -19,11 +17,9 @@ namespace ArmyClash.Tests
 
         readonly List<string> _log = new List<string>();
 
-        // A new start of the app, logging what it prints. The remote config's manager is a static that outlives
-        // Engine.Reset and would hand the config to every earlier start's listener again: a fresh one, as in a new process.
+        // A start of the app that keeps what it logs.
         void Launch(Action prepareSave = null) => Start(() =>
         {
-            typeof(ConfigManager<ArmyClashConfig>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Application.logMessageReceived += (text, stack, type) => _log.Add(text);
             prepareSave?.Invoke();
         });

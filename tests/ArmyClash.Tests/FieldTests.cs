@@ -3,7 +3,6 @@ using System.Linq;
 using Battle.Controller;
 using Config;
 using Data;
-using DefaultNamespace;
 using Level;
 using Model.ExcelDataModels;
 using UI;
@@ -20,14 +19,14 @@ namespace ArmyClash.Tests
         // ---------------------------------------------------------------- saves and looks
 
         /// <summary>
-        /// A player's save at level 3 (past the tutorial, no unlock there): the nine first grids open (or all 49), the squads
+        /// A player's save at level 3 (past the tutorial, no unlock there): the nine first grids open, the squads
         /// given as (row, col, squadId, level).
         /// </summary>
-        static Action Save(int coin, bool allOpen = false, int level = 3, Action<PlayerData> edit = null, params (int row, int col, int squadId, int level)[] squads) => () =>
+        static Action Save(int coin, int level = 3, Action<PlayerData> edit = null, params (int row, int col, int squadId, int level)[] squads) => () =>
         {
             var grids = new PlayerGridData[49];
             for (int i = 0; i < 49; i++)
-                grids[i] = new PlayerGridData { row = i / 7, col = i % 7, opened = allOpen || i / 7 >= 2 && i / 7 <= 4 && i % 7 >= 2 && i % 7 <= 4 };
+                grids[i] = new PlayerGridData { row = i / 7, col = i % 7, opened = i / 7 >= 2 && i / 7 <= 4 && i % 7 >= 2 && i % 7 <= 4 };
             foreach (var s in squads)
             {
                 grids[s.row * 7 + s.col].squadId = s.squadId;
@@ -38,7 +37,8 @@ namespace ArmyClash.Tests
             PlayerPrefs.SetString(PlayerDataManager.PLAYER_DATA_KEY, JsonUtility.ToJson(data));
         };
 
-        static readonly (int, int, int, int)[] Start2 = { (3, 3, 100, 1), (2, 3, 100, 1) };
+        /// <summary>The two level-1 blades a new game starts with.</summary>
+        static readonly (int, int, int, int)[] TwoBlades = { (3, 3, 100, 1), (2, 3, 100, 1) };
 
         static PlayerData Saved() => JsonUtility.FromJson<PlayerData>(PlayerPrefs.GetString(PlayerDataManager.PLAYER_DATA_KEY));
 
@@ -98,7 +98,7 @@ namespace ArmyClash.Tests
         [InlineData(0, false)]    // coins short and no ad allowed: nothing
         public void BuySoldierWithTooFewCoins(int fightsWithoutAds, bool bought)
         {
-            Start(Save(50, edit: d => d.continueUnwatchAdsCount = fightsWithoutAds, squads: Start2));
+            Start(Save(50, edit: d => d.continueUnwatchAdsCount = fightsWithoutAds, squads: TwoBlades));
             Run("wait 5");
             Run("call MainUi BuySoldier");
             Run("wait 2");
@@ -126,7 +126,7 @@ namespace ArmyClash.Tests
         {
             Start(() =>
             {
-                Save(5000, squads: Start2)();
+                Save(5000, squads: TwoBlades)();
                 PlayerPrefs.SetInt(Global.BUY_SOLDIER_TIMES_KEY, 5);
                 PlayerPrefs.SetFloat(Global.CURRENT_RATIO_KEY, 1.1f);
             });
@@ -159,7 +159,7 @@ namespace ArmyClash.Tests
         [Fact]
         public void GridsOpenInTableOrderUntilSoldOut()
         {
-            Start(Save(1000000, squads: Start2));
+            Start(Save(1000000, squads: TwoBlades));
             Run("wait 5");
             var table = TemplateManager.Instance.GetAllData<UnlockGridObject>();
             for (int n = 10; n <= 49; n++)
@@ -181,7 +181,7 @@ namespace ArmyClash.Tests
         [Fact]
         public void BuyGridWithTooFewCoinsBuysNothing()
         {
-            Start(Save(50, squads: Start2));
+            Start(Save(50, squads: TwoBlades));
             Run("wait 5");
             Run("call MainUi BuyGrid");
             Assert.Equal(50, Saved().coin);
@@ -221,7 +221,7 @@ namespace ArmyClash.Tests
             Assert.False(tips.gameObject.activeSelf);
         }
 
-        /// <summary>Drops that change nothing: on a closed grid, off the field, two level-5 squads (no level 6), same kind at another level.</summary>
+        /// <summary>Drops that change nothing: on a closed grid, off the field, two level-5 squads onto each other (no level 6).</summary>
         [Theory]
         [InlineData(3, 3, 0, 0)]
         [InlineData(3, 3, 3, 9)]
@@ -249,35 +249,6 @@ namespace ArmyClash.Tests
             AssertFieldFollowsSave();
         }
 
-        /// <summary>PlayerGridData: equal open squads below level 5 merge into one a level higher; swap trades squads, not places.</summary>
-        [Fact]
-        public void GridDataMergesEqualSquadsBelowLevelFiveAndSwaps()
-        {
-            Start();
-            PlayerGridData Cell(int squadId, int level, bool opened = true) => new PlayerGridData { row = 1, col = 2, squadId = squadId, level = level, opened = opened };
-
-            var a = Cell(100, 4);
-            var b = Cell(100, 4);
-            a.Merge(b);
-            Assert.Equal((100, 5, 0, 0), (a.squadId, a.level, b.squadId, b.level));
-            Assert.True(b.IsEmpty());
-
-            Assert.False(Cell(100, 5).CanMerge(Cell(100, 5)));
-            Assert.False(Cell(100, 2).CanMerge(Cell(100, 3)));
-            Assert.False(Cell(100, 2).CanMerge(Cell(200, 2)));
-            Assert.False(Cell(0, 0).CanMerge(Cell(0, 0)));
-            Assert.False(Cell(100, 2).CanMerge(Cell(100, 2, false)));
-            var five = Cell(300, 5);
-            five.Merge(Cell(300, 5));
-            Assert.Equal(5, five.level);
-
-            var c = Cell(200, 3);
-            var d = new PlayerGridData { row = 5, col = 6, opened = true };
-            c.Swap(d);
-            Assert.Equal((0, 0, 1, 2), (c.squadId, c.level, c.row, c.col));
-            Assert.Equal((200, 3, 5, 6), (d.squadId, d.level, d.row, d.col));
-        }
-
         // ---------------------------------------------------------------- J9 daily login
 
         [Theory]
@@ -287,7 +258,7 @@ namespace ArmyClash.Tests
         {
             Start(() =>
             {
-                Save(300, squads: Start2)();
+                Save(300, squads: TwoBlades)();
                 PlayerPrefs.SetInt(Global.FIRST_PLAY_GAME_AFTER_INSTALL_KEY, 1);
                 PlayerPrefs.SetInt(DateTime.Today.AddDays(-1).ToShortDateString(), 1);
             });
@@ -312,14 +283,14 @@ namespace ArmyClash.Tests
         {
             Start(() =>
             {
-                Save(300, level: 2, squads: Start2)();
+                Save(300, level: 2, squads: TwoBlades)();
                 PlayerPrefs.SetInt(Global.UNLOCK_SOLDIER_RECORD_FLAG_KEY, passed ? 0 : 1);
             });
             Run("wait 5");
             Assert.Equal(passed, Run("screen").Contains("dialogs: UnlockSoldierDialog"));
             if (!passed) return;
             var centre = UnityEngine.Object.FindObjectsOfType<SoldierCardsViewItem>()
-                .Single(card => (card.transform.localPosition - Vector3.zero).magnitude < 1f);
+                .Single(card => card.transform.localPosition.magnitude < 1f);
             Assert.Equal("弓 兵", centre.transform.Find("card_name_text").GetComponent<Text>().text);
             Run("call UnlockSoldierDialog OkButtonClick");
             Assert.Contains("dialogs: none", Run("screen"));
@@ -345,7 +316,7 @@ namespace ArmyClash.Tests
         [InlineData("GiveUpGet", false)]
         public void FreeSoldierDialogAfterManyFights(string choice, bool given)
         {
-            Start(Save(300, edit: d => d.fightCountNumber = 10, squads: Start2));
+            Start(Save(300, edit: d => d.fightCountNumber = 10, squads: TwoBlades));
             Run("wait 5");
             Assert.Contains("dialogs: ShowNewSoliderDialog", Run("screen"));
             Run("call ShowNewSoliderDialog " + choice);

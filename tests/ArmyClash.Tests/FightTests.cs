@@ -66,17 +66,6 @@ namespace ArmyClash.Tests
             return Run("screen");
         }
 
-        /// <summary>Runs the commands and returns what the game printed to standard output meanwhile.</summary>
-        static string Printed(Action run)
-        {
-            var old = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try { run(); }
-            finally { Console.SetOut(old); }
-            return output.ToString();
-        }
-
         [Fact]
         public void LevelOneIsWonWithTheDefaultSquadsAndKillsPayThroughTheResultPanel()
         {

@@ -33,6 +33,17 @@ namespace ArmyClash.Tests
 
         protected string Run(string line) => Host.Run(line);
 
+        /// <summary>Runs the commands and returns what the game printed to standard output meanwhile.</summary>
+        protected static string Printed(Action run)
+        {
+            var old = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try { run(); }
+            finally { Console.SetOut(old); }
+            return output.ToString().Replace("\r", "");
+        }
+
         static void ResetStatic(Type type, string field, object value) =>
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
 

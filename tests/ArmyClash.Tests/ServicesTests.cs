@@ -39,7 +39,6 @@ namespace ArmyClash.Tests
         {
             base.Dispose();
             AppConfig.Instance.GetLocalizedConfig().configURL = _configUrl;
-            SetStatic(typeof(ConfigManager<ArmyClashConfig>), "instance", null);
             Directory.Delete(_dir, true);
         }
 
@@ -85,10 +84,9 @@ namespace ArmyClash.Tests
         public void HitsVibrateThroughTheAndroidVibratorOnlyWhileShakeIsOn(bool shakeOn)
         {
             Start();
-            SetStatic(typeof(IOSVibratePlugin), "lastVibrateTime", 0f);      // game time starts again at 0 in each test
             Run("wait 1");
             if (!shakeOn) Run("call MainUi Shake");
-            string output = Output(() =>
+            string output = Printed(() =>
             {
                 Run("call MainUi Fight");
                 Run("wait 25");
@@ -109,7 +107,7 @@ namespace ArmyClash.Tests
             Run("call MainUi BuyCoin");
             Assert.Contains("BuyCoinsDialog", Run("screen"));
             Assert.Null(GameObject.Find("UI/MainUi/startFightButton"));
-            string output = Output(() => Run("call BuyCoinsDialog BuyCoin 2"));
+            string output = Printed(() => Run("call BuyCoinsDialog BuyCoin 2"));
             Assert.Contains("花费 48    获得 100000 金币", output);
             var screen = Run("screen");
             Assert.DoesNotContain("BuyCoinsDialog", screen);
@@ -187,7 +185,7 @@ namespace ArmyClash.Tests
         {
             string file = Path.Combine(_dir, "config.json");                 // nothing there yet
             UseConfig(null, file);
-            string output = Output(() =>
+            string output = Printed(() =>
             {
                 Start();
                 Run("wait 11");
@@ -236,7 +234,7 @@ namespace ArmyClash.Tests
         {
             Start();
             Run("wait 1");
-            string output = Output(() =>
+            string output = Printed(() =>
             {
                 Run("call MainUi Shop");
                 Run("wait 1");
@@ -257,7 +255,7 @@ namespace ArmyClash.Tests
         public void UmengTrackerSendsTheThreeBattleLevelTypesOnly(string type, string sent)
         {
             var tracker = new UmengDataTracker("key");
-            Assert.Equal(sent, Output(() => tracker.trackLevel(type, "4")).Trim());
+            Assert.Equal(sent, Printed(() => tracker.trackLevel(type, "4")).Trim());
         }
 
         // ---------------------------------------------------------------- J24 services
@@ -273,7 +271,7 @@ namespace ArmyClash.Tests
                 configs[0]["updateOn"] = on;
             }));
             Start();
-            string output = Output(() => Run("wait 1"));
+            string output = Printed(() => Run("wait 1"));
             Assert.Equal(on ? 1 : 0, Regex.Matches(output,
                 @"NotificationPlugin\.scheduleDaily\(com\.unity3d\.player\.UnityPlayer\.currentActivity, 1, ""士兵们在等你"", ""[^""]+"", 20\)").Count);
             Assert.Equal(on ? 1 : 0, Regex.Matches(output,
@@ -286,7 +284,7 @@ namespace ArmyClash.Tests
             Start();
             Run("wait 1");
             JumpLevel(9);                                                     // showCommentLevel is 10
-            string output = Output(() =>
+            string output = Printed(() =>
             {
                 Run("call MainUi Fight");
                 Run("wait 25");
@@ -303,7 +301,6 @@ namespace ArmyClash.Tests
         {
             var posts = new BlockingCollection<byte[]>();
             using var listener = Listen(ReportPort, posts);
-            SetStatic(typeof(ErrorReport), "instance", null);                // it hooks the log once, at the first start
             Start();
             Run("wait 1");
             Run("call MainUi ClickCoins");
@@ -373,22 +370,6 @@ namespace ArmyClash.Tests
             file ??= Path.Combine(_dir, Guid.NewGuid() + ".json");
             if (json != null) File.WriteAllText(file, json);
             AppConfig.Instance.GetLocalizedConfig().configURL = "file:" + file;
-            SetStatic(typeof(ConfigManager<ArmyClashConfig>), "instance", null);
-        }
-
-        /// <summary>Game statics that outlive Engine.Reset, set as at a fresh start of the program.</summary>
-        static void SetStatic(Type type, string field, object value) =>
-            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
-
-        /// <summary>What the game printed to standard output (Debug, the Android and Umeng stand-ins) while action ran.</summary>
-        static string Output(Action action)
-        {
-            var old = Console.Out;
-            var text = new StringWriter();
-            Console.SetOut(text);
-            try { action(); }
-            finally { Console.SetOut(old); }
-            return text.ToString().Replace("\r", "");
         }
 
         static int FreePort()

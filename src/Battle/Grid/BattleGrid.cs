@@ -35,7 +35,6 @@ namespace Battle.Grid
         public GameObject mergeableObj;
 
         private bool _available;
-        private bool _mergeable;
         private PlayerBattleSquad _squad;
 
         /// <summary>
@@ -53,10 +52,8 @@ namespace Battle.Grid
 
         public bool Mergeable
         {
-            get => _mergeable;
             set
             {
-                _mergeable = value;
                 mergeableObj.SetActive(value);
             }
         }

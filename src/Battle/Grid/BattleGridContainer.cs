@@ -108,17 +108,6 @@ namespace Battle.Grid
             }
         }
 
-        public List<BaseSoldier> GetAllSoldiers()
-        {
-            List<BaseSoldier> soldiers = new List<BaseSoldier>();
-            foreach (BattleSquad squad in GetAllSquads())
-            {
-                soldiers.AddRange(squad._soldiers);
-            }
-
-            return soldiers;
-        }
-
         public List<BattleSquad> GetAllSquads()
         {
             List<BattleSquad> squads = new List<BattleSquad>();

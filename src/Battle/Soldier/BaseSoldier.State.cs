@@ -10,8 +10,6 @@ namespace Battle.Soldier
             public const int Idle = 1;
             public const int Move = 2;
             public const int Attack = 3;
-            public const int Dead = 4;
-            public const int Test = 5;
         }
     }
 }

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using Battle.Squad;
-
 namespace Battle.Soldier
 {
     /// <summary>
@@ -8,10 +5,5 @@ namespace Battle.Soldier
     /// </summary>
     public interface SoldierContainer
     {
-        void Init();
-
-        List<BaseSoldier> GetAllSoldiers();
-
-        List<BattleSquad> GetAllSquads();
     }
 }

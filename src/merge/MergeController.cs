@@ -161,8 +161,8 @@ namespace merge {
                 SingletonMonoBehaviour<BattleController>.Instance.PlayerTroop.gridContainer.HighlightGrid(null, 0.0f);
             } else {
                 // An empty target or the squad's own grid shows Yes, another squadId shows Change,
-                // and the same squadId shows Mergeable only when the levels match; a level 2 squad
-                // over a level 3 squad with the same id shows NotSameLevel.
+                // and the same squadId shows Up only when the levels match; a level 2 squad
+                // over a level 3 squad with the same id shows No.
                 if (infoGridData.squadId == 0 || (_currentGrid.row == SelectGrid.row && _currentGrid.col == SelectGrid.col)) {
                     tips.Show(_selectGridData.level, MoveSquadTips.PlaceInfo.Yes, position);
                 } else if (infoGridData.squadId != _selectGridData.squadId){

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Battle.Controller;
+using Battle.Squad;
 using Config;
 using Data;
 using Level;
@@ -215,8 +216,8 @@ namespace ArmyClash.Tests
             Assert.Equal((100, 2), SavedSquad(2, 2));
             Assert.Equal((0, 0), SavedSquad(4, 4));
             Assert.True(TipIcon.enabled);
-            Assert.Same(tips.tipsSprites[1], TipIcon.sprite);                        // Mergeable
-            Assert.Equal(2, BattleController.Instance.PlayerTroop.gridContainer.GetAllSquads().Count);
+            Assert.Same(tips.tipsSprites[1], TipIcon.sprite);                        // Up
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PlayerBattleSquad>().Length);
             AssertFieldFollowsSave();
             Assert.False(tips.gameObject.activeSelf);
         }
@@ -233,7 +234,7 @@ namespace ArmyClash.Tests
             var before = PlayerPrefs.GetString(PlayerDataManager.PLAYER_DATA_KEY);
             Run($"drag {fromRow} {fromCol} {toRow} {toCol}");
             Assert.Equal(before, PlayerPrefs.GetString(PlayerDataManager.PLAYER_DATA_KEY));
-            Assert.Equal(4, BattleController.Instance.PlayerTroop.gridContainer.GetAllSquads().Count);
+            Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<PlayerBattleSquad>().Length);
             AssertFieldFollowsSave();
         }
 
@@ -245,7 +246,7 @@ namespace ArmyClash.Tests
             Run("drag 3 3 4 4");
             Assert.Equal((100, 2), SavedSquad(3, 3));
             Assert.Equal((100, 1), SavedSquad(4, 4));
-            Assert.False(TipIcon.enabled);                                           // NotSameLevel leaves the icon off
+            Assert.False(TipIcon.enabled);                                           // No leaves the icon off
             AssertFieldFollowsSave();
         }
 

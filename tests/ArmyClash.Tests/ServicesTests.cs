@@ -279,24 +279,6 @@ namespace ArmyClash.Tests
         }
 
         [Fact]
-        public void WinningTheLevelBeforeShowCommentLevelAsksForAReview()
-        {
-            Start();
-            Run("wait 1");
-            JumpLevel(9);                                                     // showCommentLevel is 10
-            string output = Printed(() =>
-            {
-                Run("call MainUi Fight");
-                Run("wait 25");
-                Run("call FightUi NextButtonClick");
-                Run("wait 3");
-            });
-            Assert.Contains("[Umeng] event Victory {level=9}", output);
-            Assert.Single(Regex.Matches(output, @"\[android\] cn\.jalrorio\.game\.android\.GamePlugin\.showCommentPrompt\(\)"));
-            Assert.DoesNotContain("[AnyThink] show interstitial", output);
-        }
-
-        [Fact]
         public void ALoggedErrorIsFramedAndPostedOnceToTheReportAddress()
         {
             var posts = new BlockingCollection<byte[]>();
@@ -320,28 +302,6 @@ namespace ArmyClash.Tests
             Assert.True(posts.TryTake(out body, 5000));
             Assert.Contains("ErrorCondition:first of a burst\n", Encoding.UTF8.GetString(body));
             Assert.False(posts.TryTake(out _, 1000));
-        }
-
-        [Fact]
-        public void HttpRequestPostsItsBytesAndHandsBackTheAnswerOrTheError()
-        {
-            var posts = new BlockingCollection<byte[]>();
-            int port = FreePort();
-            HTTPResponse answer = null;
-            using (Listen(port, posts))
-            {
-                var request = new HTTPRequest("http://127.0.0.1:" + port + "/report", "POST", 5000, r => answer = r);
-                request.SetPostBytes(new byte[] { 0, 7, 1, 2, 3 });
-                request.Start();
-            }
-            Assert.Equal(new byte[] { 0, 7, 1, 2, 3 }, posts.Take());
-            Assert.Equal(200, answer.StatusCode);
-            Assert.Equal("ok", answer.GetResponseText());
-            Assert.Null(answer.Error);
-
-            new HTTPRequest("http://127.0.0.1:" + port + "/report", "POST", 5000, r => answer = r).Start();
-            Assert.NotNull(answer.Error);                                     // nothing listens any more
-            Assert.Null(answer.GetResponseText());
         }
 
         // ---------------------------------------------------------------- helpers

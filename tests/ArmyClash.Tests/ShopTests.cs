@@ -139,7 +139,7 @@ namespace ArmyClash.Tests
                 PlayerPrefs.SetString(BestGoodsCdStart, Stamp(DateTime.Now.AddMinutes(-2)));
             });
             Assert.DoesNotContain(",1]", PlayerPrefs.GetString(Global.DAILY_BEST_GOODS_LIST_KEY));
-            Assert.Equal(new[] { 0, 0, 0 }, PlayerDataManager.Instance.PlayerData.bestGoodsState);
+            Assert.Equal(new[] { 0, 0, 0 }, Save().bestGoodsState);
             Assert.Matches(@"daily_best_goods/time: 0(8:00:00|7:59:5\d)", Run("screen"));
             Assert.Equal(3, Regex.Matches(Run("tree UI/ShopUi/daily_best_goods"), @"button \[").Count);
         }

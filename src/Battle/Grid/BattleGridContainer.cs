@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Battle.Soldier;
-using Battle.Squad;
 using Data;
 using RenteNor.Singleton;
 using UnityEngine;
@@ -106,20 +105,6 @@ namespace Battle.Grid
             {
                 grid.gameObject.SetActive(false);
             }
-        }
-
-        public List<BattleSquad> GetAllSquads()
-        {
-            List<BattleSquad> squads = new List<BattleSquad>();
-            foreach (BattleGrid grid in _grids)
-            {
-                if (grid.Squad != null)
-                {
-                    squads.Add(grid.Squad);
-                }
-            }
-
-            return squads;
         }
     }
 }

@@ -16,7 +16,6 @@ namespace Tools.UI
 
         /// <summary>
         /// 生成 count 个条目（已有的条目复用），由 RefreshLayoutUI 用 init(序号, 条目) 填充每一个
-        /// （列表隐藏时条目的 Awake 还没运行，要等显示后再填充）
         /// </summary>
         public void OpenControl(GameObject prefab, int count, float itemHeight, Action<int, GameObject> init)
         {
@@ -32,11 +31,6 @@ namespace Tools.UI
             for (int i = 0; i < _items.Count; i++)
             {
                 _items[i].SetActive(i < count);
-            }
-
-            if (gameObject.activeInHierarchy)
-            {
-                RefreshLayoutUI();
             }
         }
 

@@ -108,6 +108,7 @@ namespace UI.CustomView
                 _dailyBestGoodsList.goods[i] = GetGoodsItems();
                 SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.PlayerData.bestGoodsState[i] = 0;
             }
+            SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.SaveData();
             SaveDailyBestGoods();
         }
 

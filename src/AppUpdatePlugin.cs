@@ -1,9 +1,9 @@
 /*
  * Bridges app update checks to native code. On Android, the singleton wraps a Java update plugin
  * object that the constructor obtains once. Init then hands that object the current Unity
- * activity, and CheckUpdate passes it a request URL. On iOS, a coroutine downloads a JSON settings
- * file into IosUpdateConfig. It opens the native update prompt when updates are on and the remote
- * version is newer.
+ * activity, and CheckUpdate passes it a request URL; off Android there is no such object and both
+ * do nothing. On iOS, a coroutine downloads a JSON settings file into IosUpdateConfig. It opens the
+ * native update prompt when updates are on and the remote version is newer.
  */
 using RenteNor.Singleton;
 using RenteNor.Utils;
@@ -44,8 +44,10 @@ public class AppUpdatePlugin : SingletonMonoBehaviour<AppUpdatePlugin>
      */
     private AppUpdatePlugin()
     {
+#if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass local = new AndroidJavaClass("cn.jalrorio.game.android.appupdate.AppUpdatePlugin");
         _javaPlugin = local.CallStatic<AndroidJavaObject>("GetInstance");
+#endif
     }
 
     /**
@@ -55,7 +57,7 @@ public class AppUpdatePlugin : SingletonMonoBehaviour<AppUpdatePlugin>
     {
         AndroidJavaClass jClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jClass.GetStatic<AndroidJavaObject>("currentActivity");
-        _javaPlugin.Call("init", jo, isGooglePlay);
+        _javaPlugin?.Call("init", jo, isGooglePlay);
     }
 
     /**
@@ -66,7 +68,7 @@ public class AppUpdatePlugin : SingletonMonoBehaviour<AppUpdatePlugin>
         // Fills the {0} placeholder with the current time in milliseconds; a URL without
         // placeholders passes through unchanged.
         updateUrl = string.Format(updateUrl, GameUtils.CurrentTimeMillis());
-        _javaPlugin.Call("checkUpdate", updateUrl);
+        _javaPlugin?.Call("checkUpdate", updateUrl);
     }
 
     //检测IOS是否有更新

@@ -58,7 +58,6 @@ public class ErrorReport
             //过滤存储频率
             if ((DateTime.Now - lastPostTime).TotalSeconds < messageUpdateSendInterval)
             {
-                lastPostTime = DateTime.Now;
                 return;
             }
             //重复错误只上传一次

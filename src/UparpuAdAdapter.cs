@@ -242,8 +242,8 @@ public class UparpuAdAdapter : IAdAdapter, IQueueAdAdapter
 
 
     /// <summary>
-    /// Starts true and is set true again by InitListener.initSuccess, so the initialized guards
-    /// pass even before the SDK reports success.
+    /// Set by InitListener.initSuccess; until the SDK reports success the initialized guards stop
+    /// every preload and banner show.
     /// </summary>
-    public bool initialized = true;
+    public bool initialized = false;
 }

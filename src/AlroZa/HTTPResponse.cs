@@ -40,8 +40,8 @@ namespace AlroZa {
 						if (responseBytes == null) {
 								return;
 						}
-						var fs        = new FileStream(Path.Combine(Application.dataPath + "/StreamingAssets", fileName), FileMode.Create);
-						var binWriter = new BinaryWriter(fs);
+						using var fs        = new FileStream(Path.Combine(Application.dataPath + "/StreamingAssets", fileName), FileMode.Create);
+						using var binWriter = new BinaryWriter(fs);
 						binWriter.Write(responseBytes);
 						binWriter.Flush();
 						binWriter.Close();

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient s_Client = new HttpClient();
 
@@ -57,6 +57,9 @@ namespace UnityEngine
         }
 
         public bool isDone => m_Task.IsCompleted;
+
+        // Lets the body go; the request itself holds nothing else here.
+        public void Dispose() => m_Bytes = null;
 
         public override bool keepWaiting => !isDone;
 

@@ -99,6 +99,7 @@ namespace ArmyClash.Tests
             Assert.NotEqual(text, secret);
             Assert.Equal(text, new Enc("password", "saltsalt").DecryptString(secret));
             Assert.NotEqual(secret, new Enc("another", "saltsalt").EncryptString(text));
+            Assert.NotEqual(secret, new Enc("password", "saltsalt").EncryptString(text));    // a fresh IV each time
         }
 
         [Fact]

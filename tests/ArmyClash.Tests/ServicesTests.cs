@@ -195,6 +195,9 @@ namespace ArmyClash.Tests
             Run("call MainUi ClickCoins");                                    // defaults: debugOn is off
             Assert.Contains("no active DebugUi", Run("call DebugUi hide"));
 
+            File.WriteAllText(file, "not a config");                        // fetched but not parsed: retried too
+            Run("wait 5");
+            Assert.Equal("", PlayerPrefs.GetString("userLabel"));
             File.WriteAllText(file, Config(configs =>
             {
                 configs.Add(configs[0].DeepClone());
@@ -282,7 +285,9 @@ namespace ArmyClash.Tests
         public void ALoggedErrorIsFramedAndPostedOnceToTheReportAddress()
         {
             var posts = new BlockingCollection<byte[]>();
-            using var listener = Listen(ReportPort, posts);
+            int port = FreePort();                                            // its own: no other test's late report lands here
+            Environment.SetEnvironmentVariable("ERROR_REPORT_URL", "http://127.0.0.1:" + port + "/report");
+            using var listener = Listen(port, posts);
             Start();
             Run("wait 1");
             Run("call MainUi ClickCoins");

@@ -86,7 +86,7 @@ namespace RenteNor.Config
       string downloadedConfigJSON = null;
       string versionUrl = String.Format(remoteURL, Application.version, DateTimeOffset.Now.ToUnixTimeMilliseconds());
 
-      WWW www = new WWW(versionUrl);
+      using WWW www = new WWW(versionUrl);
 
       Debug.Log("config url:" + versionUrl);
       yield return www;
@@ -111,8 +111,10 @@ namespace RenteNor.Config
       }
       catch (Exception e)
       {
+        configLoaded = false;
         onFail();
-        throw e;
+        Debug.LogException(e);
+        yield break;
       }
 
       if (_configLoader != null && _configGroup.enableConfigLoader)

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -23,17 +24,20 @@ namespace RenteNor.Encrypt
         public string EncryptString(string sourceString, string salt = null)
         {
             byte[] sourceBytes = Encoding.UTF8.GetBytes(sourceString);
+            // a fresh IV for every string, sent before the cipher text
+            rijndael.GenerateIV();
             ICryptoTransform cTransform = rijndael.CreateEncryptor();
             byte[] resultBytes = cTransform.TransformFinalBlock(sourceBytes, 0, sourceBytes.Length);
             cTransform.Dispose();
-            return System.Convert.ToBase64String(resultBytes);
+            return System.Convert.ToBase64String(rijndael.IV.Concat(resultBytes).ToArray());
         }
 
         public string DecryptString(string sourceString)
         {
             byte[] source = System.Convert.FromBase64String(sourceString);
-            ICryptoTransform cTransform = rijndael.CreateDecryptor();
-            byte[] resultBytes = cTransform.TransformFinalBlock(source, 0, source.Length);
+            int ivLength = rijndael.BlockSize / 8;
+            ICryptoTransform cTransform = rijndael.CreateDecryptor(rijndael.Key, source.Take(ivLength).ToArray());
+            byte[] resultBytes = cTransform.TransformFinalBlock(source, ivLength, source.Length - ivLength);
             cTransform.Dispose();
             return Encoding.UTF8.GetString(resultBytes);
         }

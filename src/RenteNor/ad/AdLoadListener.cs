@@ -17,7 +17,7 @@ namespace RenteNor.ad
 
     public void onError(string codeID, string message)
     {
-      Debug.Log(string.Format("AdLoadListener onError %s codeID:%s, message:%s", "onError", codeID, message));
+      Debug.Log(string.Format("AdLoadListener {0} codeID:{1}, message:{2}", "onError", codeID, message));
 
       if (onErrorListener != null)
       {

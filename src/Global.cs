@@ -471,7 +471,7 @@ public class Global : SingletonMonoBehaviour<Global> {
     {
         currentProcess.progressCount += 1;
         Debug.Log(currentProcess.index);
-        if (currentProcess.progressCount >= currentProcess.progressSum)
+        if (currentProcess.progressCount == currentProcess.progressSum)
         {
             currentProcess.IsCompleted();
             switch (currentProcess.attribute)

@@ -123,6 +123,7 @@ using Config;
     private void Show(Vector4 handPos, Vector4 holePos, Vector3 textpos, float size, bool showHand, string tipText, bool haveAni = false, Vector3 otherPos = default(Vector3))
     {
         hand.DOKill();
+        hand.localScale = Vector3.one;
         hand.localPosition = handPos;
         tips.transform.localPosition = textpos;
         tips.text = tipText;

@@ -9,4 +9,9 @@ public class MergeTipChangeSize : MonoBehaviour
         transform.DOScale(1, 0);
         transform.DOScale(3, 1).SetLoops(-1, LoopType.Restart);
     }
+
+    private void OnDisable()
+    {
+        transform.DOKill();
+    }
 }

@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using TemplateData = Template.TemplateData;
@@ -146,10 +147,10 @@ public class TemplateService
         else if (filedType == typeof(float))
         {
             if (string.IsNullOrEmpty(value) ) return -1;
-            if (!value.Contains("%")) return float.Parse(value);
+            if (!value.Contains("%")) return float.Parse(value, CultureInfo.InvariantCulture);
             value = value.Replace('%', ' ');
             // Percent cells are divided by 100: "25%" becomes "25 ", trims to 25 and yields 0.25.
-            return float.Parse(value.Trim()) / 100f;
+            return float.Parse(value.Trim(), CultureInfo.InvariantCulture) / 100f;
         }
         return value;
     }

@@ -87,10 +87,11 @@ namespace DefaultNamespace
         void Awake()
         {
             InitAll();
-            // Runs after InitAll so the switches are loaded first. This looped source is muted
-            // like every pooled source whenever SoundIsOpen is false, because its controller
-            // checks only that switch.
-            PlaySound("music", .25f, true);
+            // Runs after InitAll so the switches are loaded first: the music starts only while its
+            // switch is on. This looped source is muted like every pooled source whenever
+            // SoundIsOpen is false, because its controller checks only that switch.
+            if (MusicIsOpen)
+                PlaySound("music", .25f, true);
             _vibrateRemainTime = -1f;
         }
 
@@ -127,6 +128,7 @@ namespace DefaultNamespace
         {
             _music = true;
             PlayerPrefs.SetInt(MUSIC_OPEN_KEY, OPEN);
+            PlaySound("music", .25f, true);
         }
 
         /// <summary>
@@ -178,6 +180,7 @@ namespace DefaultNamespace
         {
             _music = false;
             PlayerPrefs.SetInt(MUSIC_OPEN_KEY, CLOSE);
+            StopSound("music");
         }
         
         /// <summary>

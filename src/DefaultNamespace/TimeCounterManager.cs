@@ -21,8 +21,8 @@ namespace DefaultNamespace
     {
         /// <summary>
         /// Start of each running timer in whole seconds, keyed by its PlayerPrefs key. An entry is
-        /// added by Init or by the first Update of a run and removed when the run ends, so a run
-        /// started after expiry gets a fresh stamp on the next frame.
+        /// added by Init or by the first Update of a run and removed when the run ends or a new
+        /// start is saved, so a run started again gets a fresh stamp on the next frame.
         /// </summary>
         private Dictionary<string, long> times = new Dictionary<string, long>();
 
@@ -211,8 +211,7 @@ namespace DefaultNamespace
                 else
                 {
                     // An expired timer fires its end listeners right away. Timers that do not
-                    // refresh keep their non-positive value, which Update skips when it is
-                    // negative.
+                    // refresh keep their non-positive value, which Update skips.
                     endAction();
                     if (!endUnNeedRefresh)
                     {
@@ -233,8 +232,8 @@ namespace DefaultNamespace
                 }
                 // Daily best goods starts on its first run and saves the current time as its
                 // start.
-                startAction();
                 time = totalTime;
+                startAction();
                 SaveTime(key);
             }
         }
@@ -242,7 +241,8 @@ namespace DefaultNamespace
         private void SaveTime(string key)
         {
             // The format must stay readable by DateTime.Parse in InitTimeItem, because both use
-            // the current culture.
+            // the current culture. The old stamp goes, so Update measures from this start.
+            RemoveTimeKey(key);
             PlayerPrefs.SetString(key, DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString());
         }
 
@@ -278,9 +278,8 @@ namespace DefaultNamespace
         /// </summary>
         public void StartDoubleCoinsTime()
         {
-            // Update measures from the times entry, which this method does not touch. After an
-            // expired run that entry is gone, so the next frame stamps the current second as the
-            // start.
+            // SaveTime drops the times entry, so the next frame stamps the current second as the
+            // start, also when the timer is still running.
             _doubleCoinsTime = DOUBLE_COINS_TIME;
             SaveTime(DOUBLE_COINS_LAST_START_TIME_KEY);
             InvokeStartEvents(_doubleCoinsStartEvents, _doubleCoinsTime / DOUBLE_COINS_TIME);
@@ -347,15 +346,15 @@ namespace DefaultNamespace
 
         /// <summary>
         /// Example: length 300, stamp 1000 and current second 1120 give 180 left, progress 0.6 and
-        /// 00:03:00. Timers that do not refresh are skipped once negative. A value of exactly 0 is
-        /// neither skipped nor recomputed, so its update and end listeners fire every frame.
+        /// 00:03:00. Timers that do not refresh are skipped at zero or below, so one that has ended
+        /// or never started fires no listeners.
         /// </summary>
         private void UpdateItemTime(string key, List<OnTimeUpdateEvent> updateEvents, List<Action> endEvents,
             float totalTime,
             ref float time,
             bool endUnNeedRefresh = true)
         {
-            if(endUnNeedRefresh && time < 0)
+            if(endUnNeedRefresh && time <= 0)
                 return;
             if (time > 0)
             {

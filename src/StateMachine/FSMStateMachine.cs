@@ -71,7 +71,7 @@ namespace StateMachine {
 		/// the new one.
 		/// </summary>
 		public void Change(int state) {
-			if (_currentStateType == state) {
+			if (_currentStateType == state && _currentState != null) {
 				_currentState.Reenter();
 				return;
 			}

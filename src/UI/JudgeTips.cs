@@ -26,8 +26,13 @@ namespace UI
             text.color = Global.Instance.tipsColors[color];
 
             RectTransform rectTransform = GetComponent<RectTransform>();
+            // A rating still showing gives way to this one: its rise, hold and fade stop here.
+            StopAllCoroutines();
+            rectTransform.DOKill();
+            canvasGroup.DOKill();
             rectTransform.localPosition = new Vector3(235, 390, 0);
 
+            Destroy(tipEf);
             tipEf = Instantiate(Global.Instance.tipsEf[color],
                 JudgeController.Instance.arrow.transform.GetChild(0).position, Quaternion.identity);
             tipEf.transform.localScale = new Vector3(5, 5, 5);

@@ -153,10 +153,10 @@ namespace merge {
 
             SingletonMonoBehaviour<CameraController>.Instance.MoveToTargetPosition(_currentGrid.transform.position);
 
-            // A grid that is not Available gets no highlight, and OnMouseUp sends the squad back
-            // if it is dropped there.
+            // A grid that is not Available shows No and gets no highlight, and OnMouseUp sends the
+            // squad back if it is dropped there.
             if (!_currentGrid.Available) {
-                tips.Show(_selectGridData.level, MoveSquadTips.PlaceInfo.Yes, position);
+                tips.Show(_selectGridData.level, MoveSquadTips.PlaceInfo.No, position);
 
                 SingletonMonoBehaviour<BattleController>.Instance.PlayerTroop.gridContainer.HighlightGrid(null, 0.0f);
             } else {

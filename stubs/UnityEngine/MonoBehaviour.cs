@@ -27,6 +27,10 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
                 if (co.routine == routine) co.Stop();
         }
+        public void StopAllCoroutines()
+        {
+            foreach (var co in coroutines.ToArray()) co.Stop();
+        }
     }
 
     public class YieldInstruction { }

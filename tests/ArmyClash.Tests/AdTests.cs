@@ -76,6 +76,8 @@ namespace ArmyClash.Tests
             Assert.DoesNotContain("time_text", Run("screen"));
 
             StartedSecondsAgo(298);
+            int ends = 0;
+            TimeCounterManager.Instance.RegisterEndEvent(TimeCounterManager.EndTimeType.DoubleCoins, () => ends++);
             Run("wait 1");
             Assert.Equal(2, Global.Instance.doubleCoins);
             Assert.Contains("time_text: 00:0", Run("screen"));
@@ -87,6 +89,15 @@ namespace ArmyClash.Tests
             }
             Assert.Equal(1, Global.Instance.doubleCoins);
             Assert.DoesNotContain("time_text", Run("screen"));
+            Run("wait 1");
+            Assert.Equal(1, ends);                                                // once, not every frame after
+
+            StartedSecondsAgo(240);                                               // claimed again while it runs: five minutes afresh
+            Run("wait 5");
+            Run("call MainUi DoubleCoins");
+            Run("call DoubleCoinsDialog Claim");
+            Run("wait 1");
+            Assert.Matches(@"time_text: 0[45]:\d\d", Run("screen"));
         }
 
         // J21

@@ -3,6 +3,7 @@ using System.Linq;
 using Battle.Controller;
 using Battle.Squad;
 using Config;
+using DG.Tweening;
 using Data;
 using Level;
 using Model.ExcelDataModels;
@@ -220,6 +221,11 @@ namespace ArmyClash.Tests
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PlayerBattleSquad>().Length);
             AssertFieldFollowsSave();
             Assert.False(tips.gameObject.activeSelf);
+            Assert.Equal(0, Grid(2, 3).mergeableObj.transform.DOKill());             // the hidden merge mark pulses no more
+
+            Run("drag 2 3 2 1");                                                     // over another kind onto a closed grid: back
+            Assert.Equal((200, 1), SavedSquad(2, 3));
+            Assert.True(TipIcon.enabled);                                            // the closed grid's tip said No, not Yes
         }
 
         /// <summary>Drops that change nothing: on a closed grid, off the field, two level-5 squads onto each other (no level 6).</summary>
@@ -296,6 +302,21 @@ namespace ArmyClash.Tests
             Run("call UnlockSoldierDialog OkButtonClick");
             Assert.Contains("dialogs: none", Run("screen"));
             Assert.False(LevelManager.Instance.thisLevelUnlockSoldier);
+        }
+
+        [Fact]
+        public void TheCardRowWrapsPastSixCardsBehindTheCentre()
+        {
+            Start(Save(300, level: 2, squads: TwoBlades));
+            Run("wait 8");
+            var cards = UnityEngine.Object.FindObjectOfType<SoldierCardsView>();
+            var squads = Enumerable.Range(0, 12).Select(i => (i % 7 + 1) * 100).ToArray();
+            cards.InitView(squads);
+            cards.MoveTo(SoldierCardsView.MoveType.Quickly, 11);                    // the eleventh kind in the centre
+            Run("wait 1");
+            var centre = UnityEngine.Object.FindObjectsOfType<SoldierCardsViewItem>()
+                .Single(card => card.transform.localPosition.magnitude < 1f);
+            Assert.Equal(TemplateManager.Instance.GetSquadName(squads[10]), centre.transform.Find("card_name_text").GetComponent<Text>().text);
         }
 
         /// <summary>A level deals the kinds whose UnlockSoldier level it has reached.</summary>

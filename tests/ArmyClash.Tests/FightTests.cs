@@ -159,6 +159,39 @@ namespace ArmyClash.Tests
         }
 
         [Fact]
+        public void ARatingShownAgainTakesThePlaceOfTheOneShowing()
+        {
+            Start();
+            Run("wait 3");
+            var tips = UI.GlobalUiTipsManager.Instance;
+            tips.ShowJudgeTips("很好", 1);
+            Run("wait 0.3");
+            tips.ShowJudgeTips("完美出击", 0);
+            Run("wait 0.4");                                               // the first label would have faded by now
+            Assert.Contains("UI/judge_tips/text: 完美出击", Run("screen"));
+            Assert.Null(GameObject.Find("judge_good_fx(Clone)"));          // the first rating's effect went with it
+            Run("wait 1");
+            Assert.Null(GameObject.Find("judge_perfect_fx(Clone)"));
+        }
+
+        [Fact]
+        public void AnArrowThatReachesTheGroundAsItTouchesItHitsOnce()
+        {
+            Start(() => Save(5, squads: new[] { (3, 3, 200, 1) }));
+            Run("wait 3");
+            var archer = UnityEngine.Object.FindObjectOfType<Battle.Soldier.ArcherSoldier>();
+            var enemy = archer.Troop.OpponentTroop.RandomSoldier();
+            float EnemyHp() => UnityEngine.Object.FindObjectsOfType<Battle.Soldier.BaseSoldier>().Where(s => !s.Troop.IsPlayer).Sum(s => s.hp);
+            float hp = EnemyHp();
+            var arrow = UnityEngine.Object.Instantiate(Global.Instance.archerArrow, enemy.transform.position + Vector3.down * 0.05f, Quaternion.identity)
+                .AddComponent<Battle.Soldier.Weapon.ArcherArrow>();
+            arrow.attachingSoldier = archer;
+            arrow.attackRange = 1.5f;
+            Run("wait 0.1");
+            Assert.Equal(hp - (float)Math.Ceiling(archer.attackPower * archer.Troop.Accuracy), EnemyHp());
+        }
+
+        [Fact]
         public void KillRewardsAreDoubledWhileDoubleCoinsRuns()
         {
             Start();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -27,9 +28,12 @@ namespace ArmyClash.Tests
         [Fact]
         public void TemplateServiceParsesCsvRowsIntoFieldsByTheirColumnNumbers()
         {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");                  // a device that writes 1,5
             TemplateService.Instance.Parse<Row>(Encoding.UTF8.GetBytes(
                 "id,ratio,count,name\n1,25%,,first\n2,1.5,7,second\n\n3,2,2,after the blank line\n"));
             TemplateService.Instance.Parse<Row>(Encoding.UTF8.GetBytes("id,ratio,count,name\n9,1,1,later\n"));   // parsed once
+            CultureInfo.CurrentCulture = culture;
             var rows = TemplateService.Instance.GetAll<Row>();
             Assert.Equal(new[] { 1, 2 }, rows.Keys.OrderBy(id => id));
             Assert.Equal((0.25f, -1, "first"), (rows[1].ratio, rows[1].count, rows[1].name));
@@ -89,6 +93,12 @@ namespace ArmyClash.Tests
                 if (frame == 55) Assert.Equal(new[] { "Move leave" }, log);
             }
             Assert.Equal(new[] { "Move leave", "time end" }, log);
+
+            log.Clear();
+            var fresh = new FSMStateMachine<List<string>>(log);
+            fresh.RegisterStateType<Idle>(0);
+            fresh.Change(0);                                     // key 0 before any state: entered
+            Assert.Equal(new[] { "Idle enter" }, log);
         }
 
         [Fact]

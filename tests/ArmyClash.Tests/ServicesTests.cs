@@ -78,6 +78,20 @@ namespace ArmyClash.Tests
             Assert.Equal(2, Sources().Length);
         }
 
+        [Fact]
+        public void ClosedMusicStaysOffOverARestartUntilOpened()
+        {
+            string save = Path.Combine(_dir, "save.json");
+            Start(() => PlayerPrefs.FilePath = save);
+            Run("call SoundsAndShakeManager CloseMusic");
+            Assert.DoesNotContain(Sources(), s => s.clip.name == "music" && s.isPlaying);
+            Start(() => PlayerPrefs.FilePath = save);
+            Run("wait 1");
+            Assert.DoesNotContain(Sources(), s => s.clip.name == "music" && s.isPlaying);
+            Run("call SoundsAndShakeManager OpenMusic");
+            Assert.Contains(Sources(), s => s.clip.name == "music" && s.isPlaying);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

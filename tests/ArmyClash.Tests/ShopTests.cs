@@ -90,6 +90,7 @@ namespace ArmyClash.Tests
         public void DailyBestGoodsGiveTheSquadByRewardAdThenCoolDown()
         {
             OpenShop();
+            Assert.Equal(8 * 60 * 60, Global.Instance.bestGoodTimeInit);           // the first draw starts a full 8 h
             int id = JsonUtility.FromJson<GoodsList>(PlayerPrefs.GetString(Global.DAILY_BEST_GOODS_LIST_KEY)).goods[1].goodsModels[0].infos[2];
 
             Run("call ShopUIDailyBestGoodsView OnButtonClick 2");

@@ -90,6 +90,10 @@ namespace Battle.Soldier
 
         private void OnTriggerEnter(Collider other)
         {
+            if (_ended)
+            {
+                return;
+            }
             if (other.CompareTag("Soldier"))
             {
                 BaseSoldier targetSoldier = other.GetComponent<BaseSoldier>();

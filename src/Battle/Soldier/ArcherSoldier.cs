@@ -23,8 +23,6 @@ namespace Battle.Soldier
                 return;
             }
 
-            base.Attack();
-
             Shoot();
         }
 
@@ -33,6 +31,7 @@ namespace Battle.Soldier
             currentTarget = this.Troop.OpponentTroop.RandomSoldier(this);
             if (currentTarget != null && !currentTarget.Dead)
             {
+                base.Attack();
                 var arrowPrefab = Instantiate(Global.Instance.archerArrow,
                     ArrowEmissionPoint.position, Quaternion.identity);
 

@@ -36,6 +36,7 @@ namespace Battle.Thread
         private MultiThreadSoldierContainer()
         {
             System.Threading.Thread thread = new System.Threading.Thread(Run);
+            thread.IsBackground = true;
             thread.Start();
         }
 
@@ -75,26 +76,34 @@ namespace Battle.Thread
 
         public int GetAttackTarget(int soldierID, bool isPlayer)
         {
-            if (playerSoldiers == null || enemySoldiers == null)
+            m_readerWriterLock.AcquireReaderLock(Timeout.Infinite);
+            try
             {
+                if (playerSoldiers == null || enemySoldiers == null)
+                {
+                    return -1;
+                }
+                SoldierWrap soldier = null;
+                if (isPlayer && playerSoldiers.ContainsKey(soldierID))
+                {
+                    soldier = playerSoldiers[soldierID];
+                }
+                else if (enemySoldiers.ContainsKey(soldierID))
+                {
+                    soldier = enemySoldiers[soldierID];
+                }
+
+                if (soldier != null && soldier.inRangeOpponents.Count > 0)
+                {
+                    return soldier.inRangeOpponents[Random.Range(0, soldier.inRangeOpponents.Count)];
+                }
+
                 return -1;
             }
-            SoldierWrap soldier = null;
-            if (isPlayer && playerSoldiers.ContainsKey(soldierID))
+            finally
             {
-                soldier = playerSoldiers[soldierID];
+                m_readerWriterLock.ReleaseReaderLock();
             }
-            else if (enemySoldiers.ContainsKey(soldierID))
-            {
-                soldier = enemySoldiers[soldierID];
-            }
-
-            if (soldier != null && soldier.inRangeOpponents.Count > 0)
-            {
-                return soldier.inRangeOpponents[Random.Range(0, soldier.inRangeOpponents.Count)];
-            }
-
-            return -1;
         }
 
 

@@ -193,6 +193,8 @@ namespace UI.CustomView
             
             canvasGroups[0].DOFade(1, 0.5f).SetEase(Ease.Flash).onComplete = () =>
             {
+                threeButton.transform.DOKill();
+                threeButton.transform.localScale = Vector3.one;
                 threeButton.transform.DOScale(1.1f, 0.5f).SetLoops(-1, LoopType.Yoyo);
                 canvasGroups[1].DOFade(1, 0.5f).SetEase(Ease.Flash).SetDelay(0.4f).onComplete = () =>
                 {

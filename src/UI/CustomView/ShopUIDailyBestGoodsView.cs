@@ -187,9 +187,9 @@ namespace UI.CustomView
             {
                 if (index == i || SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.PlayerData.bestGoodsState[i] == 1)
                 {//当前
-                    timeCdObjs[index].transform.parent.gameObject.SetActive(!showTime);
-                    timeObjs[index].SetActive(showTime);
-                    buttonObjs[index].SetActive(!showTime);
+                    timeCdObjs[i].transform.parent.gameObject.SetActive(!showTime);
+                    timeObjs[i].SetActive(showTime);
+                    buttonObjs[i].SetActive(!showTime);
                 }
                 else
                 {//未买过的

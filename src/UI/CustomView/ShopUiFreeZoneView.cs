@@ -80,6 +80,7 @@ namespace UI.CustomView
             {
                 _goodsInfos[3] = ((int)(SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.GetBuySoldierCost() * 1.9 * 0.1f) * 10) + "";
                 coinText.text = _goodsInfos[3];
+                SaveFreeZoneGoods();
             }
         }
 

@@ -77,7 +77,7 @@ namespace UI.CustomView
         {
             var current = index - count;
 
-            var round = count / 6;
+            var round = (5 - current) / 6;
             round = Mathf.Max(1,round);
             if (current < 0)
             {

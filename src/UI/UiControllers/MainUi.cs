@@ -25,6 +25,7 @@ namespace UI.UiControllers
         private Transform _fightButtonTransform;
         private Text _coinText;
         private bool _forceAdBuySoldier;
+        private float _doubleCoinsProgressVelocity;
 
         protected override void Hide()
         {
@@ -54,9 +55,8 @@ namespace UI.UiControllers
                 {
                     doubleCoinsTimeText.text = str.Substring(3, 5);
 
-                    var a = 0.0f;
                     doubleCoinsTimProgress.fillAmount =
-                        Mathf.SmoothDamp(doubleCoinsTimProgress.fillAmount, progress, ref a, 0.1f);
+                        Mathf.SmoothDamp(doubleCoinsTimProgress.fillAmount, progress, ref _doubleCoinsProgressVelocity, 0.1f);
                 });
         }
 

@@ -5,6 +5,7 @@ namespace Battle.Soldier.Weapon
     public class ArcherArrow : ThrowableWeapon
     {
         private Rigidbody _rigidBody;
+        private bool _ended;
 
 
         private void Update()
@@ -14,7 +15,7 @@ namespace Battle.Soldier.Weapon
                 _rigidBody = GetComponent<Rigidbody>();
             }
 
-            transform.eulerAngles = _rigidBody.velocity.normalized;
+            transform.forward = _rigidBody.velocity.normalized;
         }
 
         private void FixedUpdate()
@@ -27,6 +28,12 @@ namespace Battle.Soldier.Weapon
 
         private void DoAttack()
         {
+            // Reaching the ground and touching it can come in one step; the arrow hits once.
+            if (_ended)
+            {
+                return;
+            }
+            _ended = true;
             BaseSoldier survivor =
                 attachingSoldier.Troop.OpponentTroop.RandomSoldier(transform.position, attackRange);
             if (survivor != null)

@@ -126,14 +126,14 @@ namespace UnityEngine
             mb.enabledState = enable;
             Call(mb, enable ? "OnEnable" : "OnDisable");
             if (!enable && !mb.gameObject.activeInHierarchy)
-                foreach (var co in mb.coroutines.ToArray()) co.Stop();
+                mb.StopAllCoroutines();
         }
 
         internal static void Kill(MonoBehaviour mb)
         {
             if (mb.destroyed) return;
             if (mb.enabledState) { mb.enabledState = false; Call(mb, "OnDisable"); }
-            foreach (var co in mb.coroutines.ToArray()) co.Stop();
+            mb.StopAllCoroutines();
             if (mb.awoken) Call(mb, "OnDestroy");
             behaviours.Remove(mb);
             mb.destroyed = true;

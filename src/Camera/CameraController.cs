@@ -54,7 +54,7 @@ namespace Camera
 
         public bool IsPad()
         {
-            double hwRatio = Math.Round((double)((float)Screen.height / (float)Screen.width),2);
+            double hwRatio = Math.Round((float)Screen.height / (float)Screen.width,2);
             
          
             if ((float)hwRatio - (1.5f )>= 0 )  
@@ -136,9 +136,7 @@ namespace Camera
 
                 _currentDistance = Mathf.Max(_currentDistance, distance);
                 Vector3 center = BattleController.Instance.GetCenter();
-                Vector3 pivotPosition = center + transform.forward * -1 * _currentDistance;
-                _targetPosition = pivotPosition;
-                Vector3 offset = _targetPosition - transform.position;
+                _targetPosition = center + transform.forward * -1 * _currentDistance;
                 Vector3 position = Vector3.SmoothDamp(transform.position, _targetPosition, ref _currentVelocity, 2f);
                 transform.position = position;
             }
@@ -158,11 +156,11 @@ namespace Camera
                 return;
             }
 
-            Vector3 dir = this._offsetCamera.WorldToScreenPoint(targetPosition);
-            dir = dir - new Vector3(0, 0, 10);
-            Vector3 screenCenter = this._offsetCamera.ScreenToWorldPoint(dir);
-            Vector3 position = (targetPosition - screenCenter).normalized;
-            targetPosition = _offsetCamera.transform.position + position * 10;
+            Vector3 screenPoint = this._offsetCamera.WorldToScreenPoint(targetPosition);
+            screenPoint = screenPoint - new Vector3(0, 0, 10);
+            Vector3 screenCenter = this._offsetCamera.ScreenToWorldPoint(screenPoint);
+            Vector3 direction = (targetPosition - screenCenter).normalized;
+            targetPosition = _offsetCamera.transform.position + direction * 10;
             transform.DOKill();
             transform.DOMove(targetPosition, 0.3f);
         }

@@ -17,7 +17,7 @@ namespace Data
 
         public bool CanMerge(PlayerGridData other)
         {
-            return opened && other.opened && squadId != 0 && level < 5 && squadId == other.squadId &&
+            return opened && other.opened && squadId != 0 && level < Global.MAX_SOLDIER_LEVEL && squadId == other.squadId &&
                    level == other.level;
         }
 

@@ -124,7 +124,7 @@ namespace merge {
             SelectGrid.OnSelect();
             _selectGridData = SingletonMonoBehaviour<PlayerDataManager>.Instance.GetGrid(SelectGrid.row, SelectGrid.col);
             // A level 5 squad marks no other grids as mergeable.
-            if (_selectGridData.level != 5) {
+            if (_selectGridData.level != Global.MAX_SOLDIER_LEVEL) {
                 ShowMergeable();
             }
             SingletonMonoBehaviour<CameraController>.Instance.MoveToTargetPosition(SelectGrid.transform.position);
@@ -211,8 +211,8 @@ namespace merge {
         /// </summary>
         private void ShowMergeable(bool show = true) {
             var selectGridData = SingletonMonoBehaviour<PlayerDataManager>.Instance.GetGrid(SelectGrid.row, SelectGrid.col);
-            var squads         = SingletonMonoBehaviour<BattleController>.Instance.PlayerTroop.gridContainer.GetGridsBySquad(selectGridData.squadId, selectGridData.level);
-            foreach (var grid in squads) {
+            var grids          = SingletonMonoBehaviour<BattleController>.Instance.PlayerTroop.gridContainer.GetGridsBySquad(selectGridData.squadId, selectGridData.level);
+            foreach (var grid in grids) {
                 grid.Mergeable = show;
             }
             SelectGrid.Mergeable = false;

@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using RenteNor.Singleton;
 using UnityEngine;
-using Object = System.Object;
 
 namespace Battle.Soldier
 {
@@ -50,8 +49,7 @@ namespace Battle.Soldier
         {
             #region 1.计算位置
 
-            float verticalDistance = 0;
-            verticalDistance = _verticalSpeed * _currentTime - 0.5f * gravity * _currentTime * _currentTime;
+            float verticalDistance = _verticalSpeed * _currentTime - 0.5f * gravity * _currentTime * _currentTime;
 
             Vector3 position = transform.position;
             position.x = _startPosition.x + _currentTime * _horizontalSpeed * _horizontalDirection.x;
@@ -70,8 +68,7 @@ namespace Battle.Soldier
 
             float tdx = endPosition.x - transform.position.x;
             float tdz = endPosition.z - transform.position.z;
-            rotation = Mathf.Atan2(tdx, tdz) * Mathf.Rad2Deg;
-            float yRotation = rotation;
+            float yRotation = Mathf.Atan2(tdx, tdz) * Mathf.Rad2Deg;
             _capsule.localRotation = Quaternion.Euler(zRotation, yRotation, 0);
 
             #endregion

@@ -32,10 +32,10 @@ namespace Battle.Soldier
             if (currentTarget != null && !currentTarget.Dead)
             {
                 base.Attack();
-                var arrowPrefab = Instantiate(Global.Instance.archerArrow,
+                var arrowGo = Instantiate(Global.Instance.archerArrow,
                     ArrowEmissionPoint.position, Quaternion.identity);
 
-                var archerArrow = arrowPrefab.gameObject.AddComponent<ArcherArrow>();
+                var archerArrow = arrowGo.AddComponent<ArcherArrow>();
                 archerArrow.attachingSoldier = this;
                 archerArrow.attackRange = 1.5f;
                 archerArrow.Move(currentTarget.transform.position, 16f);

@@ -90,9 +90,9 @@ namespace Battle.Soldier
         public BaseSoldier()
         {
             _stateMachine = new FSMStateMachine<BaseSoldier>(this);
-            _stateMachine.RegisterStateType(2, typeof(SoldierMoveState));
-            _stateMachine.RegisterStateType(1, typeof(SoldierIdleState));
-            _stateMachine.RegisterStateType(3, typeof(SoldierAttackState));
+            _stateMachine.RegisterStateType(State.Move, typeof(SoldierMoveState));
+            _stateMachine.RegisterStateType(State.Idle, typeof(SoldierIdleState));
+            _stateMachine.RegisterStateType(State.Attack, typeof(SoldierAttackState));
             _stateMachine.RegisterStateType(4, typeof(SoldierDeadState));
             _stateMachine.RegisterStateType(5, typeof(TestState));
         }
@@ -201,7 +201,6 @@ namespace Battle.Soldier
                     Quaternion rotation = Quaternion.LookRotation(targetDirection, Vector3.up);
                     _rigidbody.MoveRotation(rotation);
                     
-                    Vector3 pos = transform.position;
                     _rigidbody.MovePosition(_rigidbody.position + moveSpeed * moveVelocity * targetDirection * fixedDeltaTime * .5f);
                 }
             }
@@ -265,11 +264,11 @@ namespace Battle.Soldier
 
         public float DistanceWith(BaseSoldier other)
         {
-            Vector3 position = other.transform.position;
-            Vector3 position1 = transform.position;
-            position.y = 0;
-            position1.y = 0;
-            Vector3 distance = position1 - position;
+            Vector3 otherPosition = other.transform.position;
+            Vector3 ownPosition = transform.position;
+            otherPosition.y = 0;
+            ownPosition.y = 0;
+            Vector3 distance = ownPosition - otherPosition;
             return distance.magnitude;
         }
 

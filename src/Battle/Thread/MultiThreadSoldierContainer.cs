@@ -134,20 +134,20 @@ namespace Battle.Thread
                 soldier.inRangeOpponents.Clear();
             }
 
-            foreach (SoldierWrap important in playerSoldiers.Values)
+            foreach (SoldierWrap player in playerSoldiers.Values)
             {
                 foreach (SoldierWrap opponent in enemySoldiers.Values)
                 {
-                    var direction = important.position - opponent.position;
+                    var direction = player.position - opponent.position;
                     float dis = direction.Length();
-                    if (important.attackRange >= dis)
+                    if (player.attackRange >= dis)
                     {
-                        important.inRangeOpponents.Add(opponent.soldierId);
+                        player.inRangeOpponents.Add(opponent.soldierId);
                     }
 
                     if (opponent.attackRange >= dis)
                     {
-                        opponent.inRangeOpponents.Add(important.soldierId);
+                        opponent.inRangeOpponents.Add(player.soldierId);
                     }
                 }
             }

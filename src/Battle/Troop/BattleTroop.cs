@@ -217,11 +217,11 @@ namespace Battle.Troop
                 Material material = null;
                 if (isPlayer)
                 {
-                    if (type == 600)
+                    if (type == Global.SQUAD_MAGICAL)
                     {
                         material = Global.Instance.playerMagicalsMaterials[lastNum - 1];
                     }
-                    else if (type == 300)
+                    else if (type == Global.SQUAD_AXE)
                     {
                         material = Global.Instance.playerAxeMaterials[lastNum - 1];
                     }
@@ -232,7 +232,7 @@ namespace Battle.Troop
                 }
                 else
                 {
-                    if (type == 600)
+                    if (type == Global.SQUAD_MAGICAL)
                     {
                         material = Global.Instance.enemyMagicalsMaterials[materialIndex];
                     }

@@ -30,9 +30,9 @@ namespace Battle.Soldier.Weapon
         private ArcherArrow CreateArcherArrow()
         {
             GameObject attack = Instantiate(Global.Instance.archerArrow);
-            var arrowPrefab = attack.gameObject.AddComponent<ArcherArrow>();
+            var archerArrow = attack.AddComponent<ArcherArrow>();
             attack.transform.parent = transform;
-            return arrowPrefab;
+            return archerArrow;
         }
 
         public void CollectArcherArrow(ArcherArrow archerArrow)
@@ -133,7 +133,7 @@ namespace Battle.Soldier.Weapon
                 bombEffect = CreateBombEffectObj();
             }
 
-            bombEffect.gameObject.SetActive(true);
+            bombEffect.SetActive(true);
             StartCoroutine(waitToCollect(duration, () =>
             {
                 CollectBombEffect(bombEffect);
@@ -174,7 +174,7 @@ namespace Battle.Soldier.Weapon
                 magicianEffect = CreateMagicianEffectObj();
             }
 
-            magicianEffect.gameObject.SetActive(true);
+            magicianEffect.SetActive(true);
             StartCoroutine(waitToCollect(duration, () =>
             {
                 CollectMagicianEffect(magicianEffect);
@@ -214,7 +214,7 @@ namespace Battle.Soldier.Weapon
                 onAttackEffect = CreateOnAttackEffectObj();
             }
 
-            onAttackEffect.gameObject.SetActive(true);
+            onAttackEffect.SetActive(true);
             StartCoroutine(waitToCollect(1, () =>
             {
                 CollectOnAttackEffect(onAttackEffect);

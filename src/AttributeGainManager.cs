@@ -31,7 +31,7 @@ public class AttributeInfoTemp
     /// Completing always unlocks the bonus and sets progressCount to 3.0, whatever progressSum is;
     /// nothing here sets completed back to false.
     /// </summary>
-    public void IsCompleted()
+    public void Complete()
     {
         completed = true;
         isLock = false;

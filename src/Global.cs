@@ -426,7 +426,6 @@ public class Global : SingletonMonoBehaviour<Global> {
 
     public void CrateAttributeGainInfo()
     {
-        int tempWatchAdsCount;
         for (int i = 1; i <= _allAttributeCount; i++)
         {
             AttributeInfoTemp temp = new AttributeInfoTemp();
@@ -454,13 +453,13 @@ public class Global : SingletonMonoBehaviour<Global> {
 
         SingletonMonoBehaviour<Global>.Instance.currentProcess =
             SingletonMonoBehaviour<Global>.Instance.infoList[SingletonMonoBehaviour<Global>.Instance.currentProcessIndex];
-        tempWatchAdsCount = SingletonMonoBehaviour<PlayerDataManager>.Instance.PlayerData.watchAdsCount -
-                            SingletonMonoBehaviour<Global>.Instance.currentProcessIndex * 3;
-        SingletonMonoBehaviour<Global>.Instance.currentProcess.progressCount = tempWatchAdsCount;
+        SingletonMonoBehaviour<Global>.Instance.currentProcess.progressCount =
+            SingletonMonoBehaviour<PlayerDataManager>.Instance.PlayerData.watchAdsCount -
+            SingletonMonoBehaviour<Global>.Instance.currentProcessIndex * 3;
         SingletonMonoBehaviour<Global>.Instance.currentProcess.isLock = false;
         for (int i = 0; i < SingletonMonoBehaviour<Global>.Instance.currentProcess.index - 1; i++)
         {
-            SingletonMonoBehaviour<Global>.Instance.infoList[i].IsCompleted();
+            SingletonMonoBehaviour<Global>.Instance.infoList[i].Complete();
         }
     }
 
@@ -473,7 +472,7 @@ public class Global : SingletonMonoBehaviour<Global> {
         Debug.Log(currentProcess.index);
         if (currentProcess.progressCount == currentProcess.progressSum)
         {
-            currentProcess.IsCompleted();
+            currentProcess.Complete();
             switch (currentProcess.attribute)
             {
                 case "Hp":
@@ -499,8 +498,7 @@ public class Global : SingletonMonoBehaviour<Global> {
 
             if (currentProcess.index < _allAttributeCount)
             {
-                var index = currentProcess.index;
-                currentProcess = SingletonMonoBehaviour<Global>.Instance.infoList[index];
+                currentProcess = SingletonMonoBehaviour<Global>.Instance.infoList[currentProcess.index];
             }
 
             currentProcess.isLock = false;
@@ -629,8 +627,7 @@ public class Global : SingletonMonoBehaviour<Global> {
     {
         ErrorReport.GetInstance();
         Application.targetFrameRate = 60;
-        Object[] objects = Resources.LoadAll("Data/Squads/Enemy");
-        gameMaxLevel = objects.Length;
+        gameMaxLevel = Resources.LoadAll("Data/Squads/Enemy").Length;
         BATTLE_GRID_LAYER_MASK = LayerMask.GetMask("BattleGrid");
         GROUND_LAYER_MASK = LayerMask.GetMask(TAG_GROUND);
         SOLDIER_LAYER = LayerMask.NameToLayer(TAG_SOLDIER);

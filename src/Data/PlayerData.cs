@@ -34,8 +34,8 @@ namespace Data
         
         public PlayerGridData GetGrid(int index)
         {
-            var gridData = GetRowAndCol(index);
-            return GetGrid(gridData[0], gridData[1]);
+            var rowAndCol = GetRowAndCol(index);
+            return GetGrid(rowAndCol[0], rowAndCol[1]);
         }
 
         private void InitGrids()
@@ -47,9 +47,9 @@ namespace Data
             
             this._grids = new Dictionary<int, int[]>();
             int count = 0;
-            for (int row = 0; row < 7; row++)
+            for (int row = 0; row < Global.GRID_ROWS; row++)
             {
-                for (int col = 0; col < 7; col++)
+                for (int col = 0; col < Global.GRID_COLS; col++)
                 {
                     this._grids.Add(count, new[] {row, col});
                     count++;

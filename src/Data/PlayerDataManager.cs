@@ -75,9 +75,9 @@ namespace Data
 
             List<PlayerGridData> playerGridDatas = new List<PlayerGridData>();
 
-            for (var row = 0; row < 7; row++)
+            for (var row = 0; row < Global.GRID_ROWS; row++)
             {
-                for (var col = 0; col < 7; col++)
+                for (var col = 0; col < Global.GRID_COLS; col++)
                 {
                     var gridData = new PlayerGridData
                     {
@@ -112,10 +112,10 @@ namespace Data
 
         public int GetBuySoldierCost()
         {
-            var n = PlayerPrefs.GetInt("<#BUY_SOLDIER_TIMES_KEY#>", 1);
+            var buyTimes = PlayerPrefs.GetInt("<#BUY_SOLDIER_TIMES_KEY#>", 1);
             var ratio = PlayerPrefs.GetFloat("<#CURRENT_RATIO_KEY#>", 1f);
 
-            return (int)(SingletonMonoBehaviour<TemplateManager>.Instance.GetData<BuySoldierObject>(n).price * ratio);
+            return (int)(SingletonMonoBehaviour<TemplateManager>.Instance.GetData<BuySoldierObject>(buyTimes).price * ratio);
         }
 
         /// <summary>
@@ -231,9 +231,8 @@ namespace Data
             }
 
             var unLockGridObject = SingletonMonoBehaviour<TemplateManager>.Instance.GetData<UnlockGridObject>(openIndex);
-            var index = unLockGridObject.gridIndex;
 
-            return PlayerData.GetGrid(index);
+            return PlayerData.GetGrid(unLockGridObject.gridIndex);
         }
 
         public bool HasEnoughCoin(int cost)
@@ -251,8 +250,8 @@ namespace Data
         /// </summary>
         public void UpdateBuySoldierTimes()
         {
-            var n = PlayerPrefs.GetInt("<#BUY_SOLDIER_TIMES_KEY#>", 1);
-            PlayerPrefs.SetInt("<#BUY_SOLDIER_TIMES_KEY#>", n + 1);
+            var buyTimes = PlayerPrefs.GetInt("<#BUY_SOLDIER_TIMES_KEY#>", 1);
+            PlayerPrefs.SetInt("<#BUY_SOLDIER_TIMES_KEY#>", buyTimes + 1);
         }
 
         #region 阵位使用情况

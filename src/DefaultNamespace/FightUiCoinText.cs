@@ -77,7 +77,7 @@ namespace DefaultNamespace
             // tweens back to 1 over 0.2 s.
             var coinText = transform.Find("coin_text");
             var coinTextTransform = coinText.GetComponent<RectTransform>();
-            (coinText.Find("count_text").GetComponent<Text>()).text = _currentCoins + "";
+            coinText.Find("count_text").GetComponent<Text>().text = _currentCoins + "";
             coinTextTransform.localScale = Vector3.one * 1.7f;
             coinTextTransform.DOScale(Vector3.one, 0.2f);
         }

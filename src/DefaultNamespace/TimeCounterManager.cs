@@ -205,7 +205,7 @@ namespace DefaultNamespace
                 {
                     // Seeds times with the saved start, so Update measures from that moment rather
                     // than from the current time.
-                    AddTimeKey(key, TimeMillis(dateTime));
+                    AddTimeKey(key, TimeSeconds(dateTime));
                     startAction();
                 }
                 else
@@ -330,7 +330,7 @@ namespace DefaultNamespace
             if (!times.ContainsKey(key))
             {
                 if(time == 0)
-                    times[key] = CurrentTimeMillis();
+                    times[key] = CurrentTimeSeconds();
                 else
                     times[key] = time;
             }
@@ -361,7 +361,7 @@ namespace DefaultNamespace
                 AddTimeKey(key);
                 // Both stamps are whole seconds, so the remaining time falls in one-second steps
                 // even though it is stored as a float.
-                time = totalTime - (CurrentTimeMillis() - times[key]);
+                time = totalTime - (CurrentTimeSeconds() - times[key]);
             }
 
             // Update listeners run every frame, including the frame where the timer expires, and
@@ -665,25 +665,25 @@ namespace DefaultNamespace
         }
 
         /// <summary>
-        /// Epoch for CurrentTimeMillis.
+        /// Epoch for CurrentTimeSeconds.
         /// </summary>
         private readonly DateTime Jan1st1970 = new DateTime
             (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         /// <summary>
-        /// The same day eight hours later: the epoch as a UTC+8 clock reads it. Not read any more.
+        /// The same day eight hours later: the epoch as a UTC+8 clock reads it.
         /// </summary>
         private readonly DateTime Jan1stBeiJing1970 = new DateTime
             (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
         
         /// <summary>
-        /// Whole seconds since Jan1st1970 from the UTC clock, truncated; the unit is seconds.
+        /// Whole seconds since Jan1st1970 from the UTC clock, truncated.
         /// </summary>
-        private long CurrentTimeMillis() => (long)(DateTime.UtcNow - Jan1st1970).TotalSeconds;
+        private long CurrentTimeSeconds() => (long)(DateTime.UtcNow - Jan1st1970).TotalSeconds;
         /// <summary>
         /// Whole seconds since Jan1st1970 of the given local time, truncated, on the same scale as
-        /// CurrentTimeMillis in any time zone. Init passes the parsed saved start here.
+        /// CurrentTimeSeconds in any time zone. Init passes the parsed saved start here.
         /// </summary>
-        private long TimeMillis(DateTime data) => (long) (data.ToUniversalTime() - Jan1st1970).TotalSeconds;
+        private long TimeSeconds(DateTime data) => (long) (data.ToUniversalTime() - Jan1st1970).TotalSeconds;
     }
 }

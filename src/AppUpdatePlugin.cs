@@ -45,8 +45,8 @@ public class AppUpdatePlugin : SingletonMonoBehaviour<AppUpdatePlugin>
     private AppUpdatePlugin()
     {
 #if UNITY_ANDROID && !UNITY_EDITOR
-        AndroidJavaClass local = new AndroidJavaClass("cn.jalrorio.game.android.appupdate.AppUpdatePlugin");
-        _javaPlugin = local.CallStatic<AndroidJavaObject>("GetInstance");
+        AndroidJavaClass pluginClass = new AndroidJavaClass("cn.jalrorio.game.android.appupdate.AppUpdatePlugin");
+        _javaPlugin = pluginClass.CallStatic<AndroidJavaObject>("GetInstance");
 #endif
     }
 

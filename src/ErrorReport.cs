@@ -76,8 +76,8 @@ public class ErrorReport
             Byte[] errMessageBytes = System.Text.Encoding.Default.GetBytes(message);   //错误日志消息转换为二进制
 
             int messageLength = errMessageBytes.Length + 4;
-            ByteBuffer buff = null;
-            if(messageLength > 32767)
+            ByteBuffer buff;
+            if(messageLength > short.MaxValue)
             {
                 messageLength += 4;
                 buff = new ByteBuffer(messageLength);
@@ -95,9 +95,7 @@ public class ErrorReport
             buff.SetPosition(0);
             Byte[] sendBytes = new byte[messageLength];
             buff.Get(sendBytes);
-            HTTPRequest errorRequest;
-
-            errorRequest = new HTTPRequest(severUrl, "POST", timeOut, (response) => { });  //使用post 方法发送
+            HTTPRequest errorRequest = new HTTPRequest(severUrl, "POST", timeOut, (response) => { });  //使用post 方法发送
             errorRequest.SetPostBytes(sendBytes);
 
             UnityEngine.Debug.Log("错误日志汇报:" + message);

@@ -157,7 +157,7 @@ public class UparpuAdAdapter : IAdAdapter, IQueueAdAdapter
     {
         Dictionary<string, object> extra = new Dictionary<string, object>();
         // This size must match the fixed 320x50 frame that showBannerAd builds.
-        string size = "320" + "x" + "50";
+        string size = "320x50";
         extra.Add(ATBannerAdLoadingExtra.kATBannerAdLoadingExtraBannerAdSize, size);
         ATBannerAd.Instance.loadBannerAd(_adConfig.bannerID, extra);
     }

@@ -23,13 +23,13 @@ namespace Config
         
         private readonly Dictionary<int, string> _nameList = new Dictionary<int, string>
         {
-            {100, "刀 兵"},
-            {200, "弓 兵"},
-            {300, "枪 兵"},
-            {400, "大 力 士"},
-            {500, "重 甲 兵"},
-            {600, "魔 法 师"},
-            {700, "投 弹 兵"}
+            {Global.SQUAD_CLASSIC, "刀 兵"},
+            {Global.SQUAD_ARCHER, "弓 兵"},
+            {Global.SQUAD_AXE, "枪 兵"},
+            {Global.SQUAD_HAMMER, "大 力 士"},
+            {Global.SQUAD_SHIELD, "重 甲 兵"},
+            {Global.SQUAD_MAGICAL, "魔 法 师"},
+            {Global.SQUAD_BOMB, "投 弹 兵"}
         };
         
         public void Init()
@@ -65,8 +65,8 @@ namespace Config
 
         private void LoadData<T>() where T : TemplateObject, new()
         {
-            string[] temp = typeof(T).ToString().Replace("Object","").Trim().Split('.');
-            var bytes = Resources.Load<TextAsset>("Excels/" + temp[temp.Length - 1]).bytes;
+            string[] typeNameParts = typeof(T).ToString().Replace("Object","").Trim().Split('.');
+            var bytes = Resources.Load<TextAsset>("Excels/" + typeNameParts[typeNameParts.Length - 1]).bytes;
             TemplateService.Instance.Parse<T>(bytes);
         }
 
@@ -78,12 +78,12 @@ namespace Config
         public Dictionary<int, int> GetAllUnLockSoldiers(out int[] squads)
         {
             Dictionary<int, int> soldiers = new Dictionary<int, int>();
-            Dictionary<int, UnlockSoldierObject> temp = GetAllData<UnlockSoldierObject>();
-            squads = new int[temp.Count];
+            Dictionary<int, UnlockSoldierObject> unlockSoldiers = GetAllData<UnlockSoldierObject>();
+            squads = new int[unlockSoldiers.Count];
             int i = 1;
-            foreach (var t in temp.Keys)
+            foreach (var id in unlockSoldiers.Keys)
             {
-                var squadId = temp[t].squadId;
+                var squadId = unlockSoldiers[id].squadId;
                 squads[i-1] = squadId;
                 soldiers.Add(squadId, i);
                 i += 1;
@@ -100,28 +100,28 @@ namespace Config
         public int RandomSoldierByLevel(int level = -1, int[] squads = null)
         {
             List<int> soldiers = new List<int>();
-            var temp = GetAllData<UnlockSoldierObject>();
-            foreach (var t in temp.Keys)
+            var unlockSoldiers = GetAllData<UnlockSoldierObject>();
+            foreach (var id in unlockSoldiers.Keys)
             {
-                if (level == -1 || temp[t].id <= level)
+                if (level == -1 || unlockSoldiers[id].id <= level)
                 {
                     if (squads == null)
                     {
-                        soldiers.Add(temp[t].squadId);
+                        soldiers.Add(unlockSoldiers[id].squadId);
                     }
                     else
                     {
-                        bool have = true;
+                        bool isNew = true;
                         foreach (var squad in squads)
                         {
-                            if (squad == temp[t].squadId)
+                            if (squad == unlockSoldiers[id].squadId)
                             {
-                                have = false;
+                                isNew = false;
                             }
                         }
-                        if (have)
+                        if (isNew)
                         {
-                            soldiers.Add(temp[t].squadId);
+                            soldiers.Add(unlockSoldiers[id].squadId);
                         }
                     }
                 }

@@ -24,15 +24,15 @@ namespace RenteNor.Config
 
       int ratio = UnityEngine.Random.Range(0, 100);
 
-      int r = 0;
+      int ratioSum = 0;
 
       for (int i = 0; i < configs.Length; i++)
       {
         T config = configs[i];
 
-        r += config.getLabelRatio();
+        ratioSum += config.getLabelRatio();
 
-        if (ratio < r)
+        if (ratio < ratioSum)
         {
           return config;
         }

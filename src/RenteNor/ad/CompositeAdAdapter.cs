@@ -18,9 +18,7 @@ namespace RenteNor.ad
       foreach (AdConfig adConfig in adConfigs)
       {
         Debug.Log("Initialize Ad:" + adConfig.adID);
-        IAdAdapter adAdapter = null;
-
-        adAdapter = (IAdAdapter) assembly.CreateInstance(adConfig.adID.Capitialize() + "AdAdapter");
+        IAdAdapter adAdapter = (IAdAdapter) assembly.CreateInstance(adConfig.adID.Capitialize() + "AdAdapter");
 
         if (adAdapter == null)
         {

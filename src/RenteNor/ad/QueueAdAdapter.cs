@@ -86,9 +86,7 @@ namespace RenteNor.ad
       {
         Debug.Log("Initialize Ad:" + adConfig.adID);
 
-        IAdAdapter adAdapter = null;
-
-        adAdapter = (IAdAdapter) assembly.CreateInstance(adConfig.adID.Capitialize() + "AdAdapter");
+        IAdAdapter adAdapter = (IAdAdapter) assembly.CreateInstance(adConfig.adID.Capitialize() + "AdAdapter");
 
         if (adAdapter == null)
         {

@@ -32,9 +32,9 @@ namespace RenteNor.ad
 
       AppConfig appConfig = AppConfig.Instance;
 
-      AndroidJavaClass unityPlayer = new AndroidJavaClass("cn.jalrorio.game.android.MyApplication");
+      AndroidJavaClass applicationClass = new AndroidJavaClass("cn.jalrorio.game.android.MyApplication");
 
-      unityPlayer.CallStatic("setStateListener", stateListener);
+      applicationClass.CallStatic("setStateListener", stateListener);
     }
   }
 }

@@ -57,11 +57,11 @@ namespace UI.CustomView
             taskProgressTexts[2].text = _dailyTaskModel.tasks[2].process + "/" + _dailyTaskModel.tasks[2].number;
               
             taskProgressImages[0].fillAmount =
-                (float) _dailyTaskModel.tasks[0].process / (float) _dailyTaskModel.tasks[0].number;
+                _dailyTaskModel.tasks[0].process / _dailyTaskModel.tasks[0].number;
             taskProgressImages[1].fillAmount =
-                (float) _dailyTaskModel.tasks[1].process / (float) _dailyTaskModel.tasks[1].number;
+                _dailyTaskModel.tasks[1].process / _dailyTaskModel.tasks[1].number;
             taskProgressImages[2].fillAmount =
-                (float) _dailyTaskModel.tasks[2].process / (float) _dailyTaskModel.tasks[2].number;
+                _dailyTaskModel.tasks[2].process / _dailyTaskModel.tasks[2].number;
 
             for (var i = 0; i < 3; i++)
             {
@@ -117,7 +117,7 @@ namespace UI.CustomView
         {
             var dailyProgress0 = _dailyTaskModel.tasks[0].process;
             var progressRec01 = _dailyRecTaskModel.tasks[0].process;
-            var targetValue01 = (float) progressRec01 / _dailyTaskModel.tasks[0].number;
+            var targetValue01 = progressRec01 / _dailyTaskModel.tasks[0].number;
             if (dailyProgress0 != progressRec01)
             {
                 DOTween.To(() => taskProgressImages[0].fillAmount, a => taskProgressImages[0].fillAmount = a, targetValue01, PROGRESS_ANIMATION_DURATION).SetEase(Ease.Flash)
@@ -132,7 +132,7 @@ namespace UI.CustomView
             }
             var dailyProgress1 = _dailyTaskModel.tasks[1].process;
             var progressRec02 = _dailyRecTaskModel.tasks[1].process;
-            var targetValue02 = (float) progressRec02 / _dailyTaskModel.tasks[1].number;
+            var targetValue02 = progressRec02 / _dailyTaskModel.tasks[1].number;
             if (dailyProgress1 != progressRec02)
             {
                 DOTween.To(() => taskProgressImages[1].fillAmount, a => taskProgressImages[1].fillAmount = a, targetValue02, PROGRESS_ANIMATION_DURATION).SetEase(Ease.Flash)
@@ -147,7 +147,7 @@ namespace UI.CustomView
             }
             var dailyProgress2 = _dailyTaskModel.tasks[2].process;
             var progressRec03 = _dailyRecTaskModel.tasks[2].process;
-            var targetValue03 = (float) progressRec03 / _dailyTaskModel.tasks[2].number;
+            var targetValue03 = progressRec03 / _dailyTaskModel.tasks[2].number;
             if (dailyProgress2 != progressRec03)
             {
                 DOTween.To(() => taskProgressImages[2].fillAmount, a => taskProgressImages[2].fillAmount = a, targetValue03, PROGRESS_ANIMATION_DURATION).SetEase(Ease.Flash)

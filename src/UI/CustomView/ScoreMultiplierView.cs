@@ -24,8 +24,7 @@ namespace UI.CustomView
 
         private void InitAllData()
         {
-            var rec = GetComponent<RectTransform>();
-            _width = rec.rect.width / 2;
+            _width = GetComponent<RectTransform>().rect.width / 2;
 
             if (_slider != null)
             {

@@ -43,8 +43,7 @@ namespace UI.UiControllers
 
         private void InitView()
         {
-            var image = GetComponent<Image>();
-            image.DOFade(0, 0);
+            GetComponent<Image>().DOFade(0, 0);
             
             var levelText = transform.Find("levelTitle").Find("count").GetComponent<Text>();
             levelText.text = "" + SingletonMonoBehaviour<PlayerDataManager>.Instance.PlayerData.currentLevel;
@@ -224,7 +223,7 @@ namespace UI.UiControllers
 
                 _adController.UpdateProgress();
 
-                var currentCoinValue = (int)((_fightUiCoinText.GetCoins()) *
+                var currentCoinValue = (int)(_fightUiCoinText.GetCoins() *
                                    SingletonMonoBehaviour<TemplateManager>.Instance.
                                        GetData<AdsLevelObject>(SingletonMonoBehaviour<PlayerDataManager>.Instance.PlayerData.fightAdLevel)
                                        .multiple);

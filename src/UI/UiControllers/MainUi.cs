@@ -418,7 +418,7 @@ namespace UI.UiControllers
 
         public void CheckDailyLogin()
         {
-            var dateTimeStr = (System.DateTime.Today.ToShortDateString());
+            var dateTimeStr = System.DateTime.Today.ToShortDateString();
             if (PlayerPrefs.GetInt("<#FIRST_PLAY_GAME_AFTER_INSTALL_KEY#>", 0) == 0)
             {
                 PlayerPrefs.SetInt("<#FIRST_PLAY_GAME_AFTER_INSTALL_KEY#>", 1);

@@ -281,10 +281,10 @@ namespace UI.Utils
                         case 0:
                             str = "合成 " + number + " 次士兵";
                             break;
-                        case 100:
+                        case Global.SQUAD_CLASSIC:
                             str = "合成 " + number + " 次战士";
                             break;
-                        case 200:
+                        case Global.SQUAD_ARCHER:
                             str = "合成 " + number + " 次弓箭";
                             break;
                     }

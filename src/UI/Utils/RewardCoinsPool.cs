@@ -23,8 +23,7 @@ namespace UI.Utils
             }
             else
             {
-                GameObject obj = Instantiate(rewardCoinUiObject, SingletonMonoBehaviour<Global>.Instance.uiTipsParent);
-                rewardCoinUi = obj.GetComponent<RewardCoinUi>();
+                rewardCoinUi = Instantiate(rewardCoinUiObject, SingletonMonoBehaviour<Global>.Instance.uiTipsParent).GetComponent<RewardCoinUi>();
             }
 
             return rewardCoinUi;

@@ -24,8 +24,7 @@ namespace UI.Utils
             }
             else
             {
-                GameObject obj = Instantiate(textTipsObj, SingletonMonoBehaviour<Global>.Instance.uiTipsParent);
-                textTips = obj.GetComponent<TextTips>();
+                textTips = Instantiate(textTipsObj, SingletonMonoBehaviour<Global>.Instance.uiTipsParent).GetComponent<TextTips>();
             }
 
             return textTips;

@@ -13,9 +13,9 @@ namespace UI
         {
             if (gameObject.GetComponent<RectTransform>() == null)
             {
-                RectTransform component = gameObject.AddComponent<RectTransform>();
-                component.anchorMin = Vector3.zero;
-                component.anchorMax = Vector3.zero;
+                RectTransform rectTransform = gameObject.AddComponent<RectTransform>();
+                rectTransform.anchorMin = Vector3.zero;
+                rectTransform.anchorMax = Vector3.zero;
             }
             SetLayerAndSortOrder(gameObject.transform, LayerMask.NameToLayer("UI"), 1);
         }
@@ -30,10 +30,10 @@ namespace UI
             parent.gameObject.layer = layer;
             if (parent.GetComponent<ParticleSystem>() != null)
             {
-                ParticleSystemRenderer component = parent.GetComponent<ParticleSystemRenderer>();
-                if (component != null)
+                ParticleSystemRenderer particleRenderer = parent.GetComponent<ParticleSystemRenderer>();
+                if (particleRenderer != null)
                 {
-                    component.sortingOrder = sortOrder;
+                    particleRenderer.sortingOrder = sortOrder;
                 }
             }
             foreach (Transform child in parent)

@@ -20,7 +20,7 @@ namespace UI
     {
         public Image blackImage;
 
-        public void ShowHideAnimation(System.Action end1Callback,System.Action endCallback,bool victory)
+        public void ShowHideAnimation(System.Action blackCallback,System.Action endCallback,bool victory)
         {
             blackImage.gameObject.SetActive(true);
             // A zero-length fade sets alpha to 0 before the fade-in begins.
@@ -28,7 +28,7 @@ namespace UI
             var sequence = DOTween.Sequence();
 
             var tween1 = blackImage.DOFade(1, 1);
-            tween1.onComplete = () => { end1Callback(); };
+            tween1.onComplete = () => { blackCallback(); };
             sequence.Append(tween1);
 
             // Fading from 1 to 1 over 0.2 s acts as a hold at full black, so the whole sequence

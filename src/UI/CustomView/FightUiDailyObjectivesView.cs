@@ -27,7 +27,7 @@ namespace UI.CustomView
         private DailyTaskModel _dailyTaskModel;
         private DailyTaskModel _dailyRecTaskModel;
         
-        private float[] tempY = new float[5];
+        private float[] _shownY = new float[5];
 
         private const float PROGRESS_ANIMATION_DURATION = 0.3f;
 
@@ -95,9 +95,9 @@ namespace UI.CustomView
             timeText.text = GetTimeElement(recTime/3600) + ":" + GetTimeElement((recTime/60)%60) + ":" + GetTimeElement(recTime%60);
         }
         
-        private string GetTimeElement(int a)
+        private string GetTimeElement(int value)
         {
-            return a < 10 ? "0" + a : "" + a;
+            return value < 10 ? "0" + value : "" + value;
         }
 
         private bool NeedPlayProgressAnimation()
@@ -179,7 +179,7 @@ namespace UI.CustomView
             canvasGroups[1].GetComponent<Button>().enabled = false;
             for (var i = 0; i < rectTransforms.Length; i++)
             {
-                rectTransforms[i].DOLocalMoveY(tempY[i], 0.8f).SetEase(Ease.OutBack);
+                rectTransforms[i].DOLocalMoveY(_shownY[i], 0.8f).SetEase(Ease.OutBack);
                 rectTransforms[i].GetComponent<CanvasGroup>().DOFade(1, 0.8f);
                 yield return new WaitForSeconds(0.05f);
             }
@@ -207,7 +207,7 @@ namespace UI.CustomView
         {
             for (var i = 0; i < rectTransforms.Length; i++)
             {
-                tempY[i] = rectTransforms[i].localPosition.y;
+                _shownY[i] = rectTransforms[i].localPosition.y;
                 rectTransforms[i].gameObject.GetComponent<CanvasGroup>().alpha = 0;
             }
 

@@ -15,7 +15,7 @@ namespace UI.CustomView
         public int itemsCount;
         
         private RectTransform _rectTransform;
-        private float _width;
+        private float _halfWidth;
         
         public Color[] fontColors;
         public Color[] outlineColors;
@@ -28,12 +28,12 @@ namespace UI.CustomView
         {
             _rectTransform = GetComponent<RectTransform>();
             _parentRectTransform = _rectTransform.parent.GetComponent<RectTransform>();
-            _width = _rectTransform.rect.width / 2;
+            _halfWidth = _rectTransform.rect.width / 2;
             var text = GetComponent<Text>();
             text.text = "x" + value;
             text.color = fontColors[value - 1];
             GetComponent<Outline>().effectColor = outlineColors[value - 1];
-            valueRange = new Vector2(-_width/2,_width/2);
+            valueRange = new Vector2(-_halfWidth/2,_halfWidth/2);
         }
 
         void Update()
@@ -61,7 +61,7 @@ namespace UI.CustomView
         {
             _isShowed = false;
             var currentPosition = _rectTransform.anchoredPosition;
-            currentPosition.x += (gaps * itemsCount) + (_width * 2 * itemsCount);
+            currentPosition.x += (gaps * itemsCount) + (_halfWidth * 2 * itemsCount);
             _rectTransform.anchoredPosition = currentPosition;
         }
 
@@ -72,7 +72,7 @@ namespace UI.CustomView
 
         private bool IsInValueRange()
         {
-            if (Mathf.Abs(-_parentRectTransform.anchoredPosition.x - _rectTransform.anchoredPosition.x) <= _width)
+            if (Mathf.Abs(-_parentRectTransform.anchoredPosition.x - _rectTransform.anchoredPosition.x) <= _halfWidth)
             {
                 _isShowed = true;
                 return true;

@@ -5,7 +5,7 @@ namespace UI.CustomView
 {
     public class ScoreMultiplierView : MonoBehaviour
     {
-        private float _width;
+        private float _halfWidth;
         private float _gaps = 20;
 
         private readonly int[] _multipliers = {2, 1, 2, 1, 2, 1, 3, 1, 1, 1};
@@ -24,22 +24,22 @@ namespace UI.CustomView
 
         private void InitAllData()
         {
-            _width = GetComponent<RectTransform>().rect.width / 2;
+            _halfWidth = GetComponent<RectTransform>().rect.width / 2;
 
             if (_slider != null)
             {
                 DestroyImmediate(_slider.gameObject);
             }
             
-            var itemInstance = transform.GetChild(0);
-            _item = itemInstance.GetChild(0).gameObject;
+            var sliderTemplate = transform.GetChild(0);
+            _item = sliderTemplate.GetChild(0).gameObject;
             _item.SetActive(false);
-            itemInstance.gameObject.SetActive(false);
+            sliderTemplate.gameObject.SetActive(false);
             _itemWidth = _item.GetComponent<RectTransform>().rect.width;
 
-            _gaps = (_width * 2 - _itemWidth * 5)/6;
-            _slider = Instantiate(itemInstance, transform).GetComponent<RectTransform>();
-            _slider.anchoredPosition = new Vector2(-(_width - _gaps), _slider.anchoredPosition.y);
+            _gaps = (_halfWidth * 2 - _itemWidth * 5)/6;
+            _slider = Instantiate(sliderTemplate, transform).GetComponent<RectTransform>();
+            _slider.anchoredPosition = new Vector2(-(_halfWidth - _gaps), _slider.anchoredPosition.y);
             _slider.gameObject.SetActive(true);
         }
 
@@ -59,16 +59,16 @@ namespace UI.CustomView
             var scoreMultiplierItem = item.GetComponent<ScoreMultiplierItem>();
             scoreMultiplierItem.gaps = _gaps;
             scoreMultiplierItem.value = _multipliers[index];
-            scoreMultiplierItem.showRange = new Vector2(_width,_width * 2);
+            scoreMultiplierItem.showRange = new Vector2(_halfWidth,_halfWidth * 2);
             scoreMultiplierItem.itemsCount = _multipliers.Length;
             item.SetActive(true);
         }
 
         public void Roll(RollFinishCallBack rollFinishCallBack)
         {
-            var num = Random.Range(35, 60);
-            var targetPosition = (_gaps + _itemWidth) * num;
-            var value = _multipliers[(num + 2) % _multipliers.Length];
+            var steps = Random.Range(35, 60);
+            var targetPosition = (_gaps + _itemWidth) * steps;
+            var value = _multipliers[(steps + 2) % _multipliers.Length];
             DOTween.To(() => _slider.anchoredPosition.x, x =>
             {
                 var anchoredPosition = _slider.anchoredPosition;

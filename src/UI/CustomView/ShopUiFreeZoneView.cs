@@ -158,9 +158,9 @@ namespace UI.CustomView
             }
             else if (index == 2)
             {
-                int adNum = int.Parse(coinText.text.Trim());
-                SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.AddCoin(adNum);
-                SingletonMonoBehaviour<GlobalUiTipsManager>.Instance.ShowTextTips("获得 " + adNum + " 金币");
+                int coins = int.Parse(coinText.text.Trim());
+                SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.AddCoin(coins);
+                SingletonMonoBehaviour<GlobalUiTipsManager>.Instance.ShowTextTips("获得 " + coins + " 金币");
                 _goodsInfos[3] = ((int)(SingletonMonoBehaviour<Data.PlayerDataManager>.Instance.GetBuySoldierCost() * 1.9 * 0.1f) * 10) + "";
                 coinText.text = _goodsInfos[3];
                 SaveFreeZoneGoods();

@@ -90,12 +90,12 @@ namespace UI.CustomView
             return current;
         }
 
-        private void UpdateView(int index)
+        private void UpdateView(int slot)
         {
             Debug.Log("当前更新 " + this.index + " 更新位置 " + _recIndex);
-            _rectTransform.localPosition = _localPositions[index];
-            _rectTransform.localScale = _localScales[index];
-            _rectTransform.localEulerAngles = _localRotates[index];
+            _rectTransform.localPosition = _localPositions[slot];
+            _rectTransform.localScale = _localScales[slot];
+            _rectTransform.localEulerAngles = _localRotates[slot];
             _shadeImage.DOFade(1, 0);
             if (_recIndex >= _names.Length)
             {

@@ -41,26 +41,26 @@ namespace UI.CustomView
 
         private void BackGroundPlayAnimation()
         {
-            var graphic = transform.Find("background").GetComponent<RectTransform>();
+            var background = transform.Find("background").GetComponent<RectTransform>();
             var firstShow = transform.Find("first_show").GetComponent<CanvasGroup>();
             _buttonCanvasGroup = transform.Find("ok_button").GetComponent<CanvasGroup>();
             _buttonCanvasGroup.gameObject.SetActive(false);
-            graphic.localPosition = new Vector3(0, 1920, 0);
+            background.localPosition = new Vector3(0, 1920, 0);
             firstShow.alpha = 0;
-            graphic.DOLocalMoveY(0, 1)
+            background.DOLocalMoveY(0, 1)
                 .SetEase(Ease.OutBounce)
                 .onComplete = () =>
             {
-                var ans = DOTween.Sequence();
+                var sequence = DOTween.Sequence();
             
-                ans.Append(firstShow.DOFade(0, .5f));
-                ans.Append(firstShow.DOFade(1, .6f));
+                sequence.Append(firstShow.DOFade(0, .5f));
+                sequence.Append(firstShow.DOFade(1, .6f));
 
-                ans.onComplete = () =>
+                sequence.onComplete = () =>
                 {
                     StartCoroutine(unlockSoldier());
                 };
-                ans.Play();
+                sequence.Play();
             };
         }
 

@@ -18,17 +18,17 @@ namespace UI.UiControllers
 
         public void jumpLevel()
         {
-            int int_Input = int.Parse(levelInput.text);
+            int level = int.Parse(levelInput.text);
 
-            SingletonMonoBehaviour<PlayerDataManager>.Instance.PlayerData.currentLevel = int_Input;
+            SingletonMonoBehaviour<PlayerDataManager>.Instance.PlayerData.currentLevel = level;
 
             SingletonMonoBehaviour<PlayerDataManager>.Instance.SaveData();
         }
 
         public void giveMoney()
         {
-            int int_input = int.Parse(moneyInput.text);
-            SingletonMonoBehaviour<PlayerDataManager>.Instance.AddCoin(int_input);
+            int coins = int.Parse(moneyInput.text);
+            SingletonMonoBehaviour<PlayerDataManager>.Instance.AddCoin(coins);
         }
 
         public void hide()

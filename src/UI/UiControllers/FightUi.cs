@@ -257,10 +257,10 @@ namespace UI.UiControllers
         private void ToNewBattle()
         {
             SingletonMonoBehaviour<BattleController>.Instance.Fighting = false;
-            StartCoroutine(OnDead());
+            StartCoroutine(TransitionToNewBattle());
         }
         
-        private IEnumerator OnDead()
+        private IEnumerator TransitionToNewBattle()
         {
             yield return new WaitForSeconds(0f);
             SingletonMonoBehaviour<TransitionManager>.Instance.ShowHideAnimation(() =>

@@ -8,11 +8,11 @@ namespace UI.UiControllers
         public GameObject[] gameObjects;
 
         private int _count = 1;
-        private bool _flag = true;
+        private bool _playing = true;
         
         protected override void Hide()
         {
-            _flag = false;
+            _playing = false;
             StopCoroutine(PlayAnimation());
             gameObject.SetActive(false);
         }
@@ -25,8 +25,8 @@ namespace UI.UiControllers
 
         IEnumerator PlayAnimation()
         {
-            _flag = true;
-            while (_flag)
+            _playing = true;
+            while (_playing)
             {
                 ShowGameObject();
                 yield return new WaitForSeconds(0.36f);

@@ -392,9 +392,9 @@ namespace UI.UiControllers
 
             Global.Instance.battleStart = true;
 
-            foreach (var VARIABLE in GameObject.FindGameObjectsWithTag("BombFire"))
+            foreach (var bombFire in GameObject.FindGameObjectsWithTag("BombFire"))
             {
-                VARIABLE.SetActive(false);
+                bombFire.SetActive(false);
             }
         }
 

@@ -224,9 +224,9 @@ namespace UI.UiControllers
         private void CheckAddSoldiers()
         {
             if (_soldierInfos.Count <= 0) return;
-            foreach (var tPlayerInfo in _soldierInfos)
+            foreach (var gridData in _soldierInfos)
             {
-                PlayerDataManager.Instance.AddSquad(tPlayerInfo);
+                PlayerDataManager.Instance.AddSquad(gridData);
             }
             _soldierInfos.Clear();
         }

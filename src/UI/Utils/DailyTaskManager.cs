@@ -101,14 +101,14 @@ namespace UI.Utils
         {
             var id = GetId(taskType);
             var dailyTaskModel = GetDailyRecTask();
-            foreach (var i in dailyTaskModel.tasks)
+            foreach (var task in dailyTaskModel.tasks)
             {
-                if (i.describe == id)
+                if (task.describe == id)
                 {
-                    if (i.others == 0 || i.others == others)
+                    if (task.others == 0 || task.others == others)
                     {
-                        i.process += num;
-                        i.process = Mathf.Min(i.process, i.number);
+                        task.process += num;
+                        task.process = Mathf.Min(task.process, task.number);
                     }
                 }
             }
@@ -231,20 +231,20 @@ namespace UI.Utils
         /// <returns></returns>
         private TaskInfosObject RandomTask(List<TaskInfosObject> taskInfosObjects, int[] types)
         {
-            var taskInfosObjects1 = new List<TaskInfosObject>();
+            var candidates = new List<TaskInfosObject>();
             foreach (var taskInfos in taskInfosObjects)
             {
-                taskInfosObjects1.Add(taskInfos);
-                foreach (var b in types)
+                candidates.Add(taskInfos);
+                foreach (var type in types)
                 {
-                    if (taskInfos.type == b)
+                    if (taskInfos.type == type)
                     {
-                        taskInfosObjects1.RemoveAt(taskInfosObjects1.Count - 1);
+                        candidates.RemoveAt(candidates.Count - 1);
                         break;
                     }
                 }
             }
-            return taskInfosObjects1[UnityEngine.Random.Range(0, taskInfosObjects1.Count)];
+            return candidates[UnityEngine.Random.Range(0, candidates.Count)];
         }
 
         private DailyTaskItemModel DataAdapter(TaskInfosObject taskInfosObject)

@@ -199,17 +199,17 @@ namespace UnityEngine
                     catch (Exception e) { Debug.LogException(e); more = false; }
                     if (co.done) return;
                     if (!more) { Finish(co); return; }
-                    object y = co.routine.Current;
-                    co.waitFor = y;
+                    object yielded = co.routine.Current;
+                    co.waitFor = yielded;
                     co.readyFrame = Time.frameCount + 1;
                     co.readyTime = 0;
-                    if (y is WaitForSeconds w) co.readyTime = Time.timeValue + w.seconds;
-                    else if (y is Coroutine other)
+                    if (yielded is WaitForSeconds w) co.readyTime = Time.timeValue + w.seconds;
+                    else if (yielded is Coroutine other)
                     {
                         if (!other.done) { other.waiters.Add(co); return; }
                         continue;
                     }
-                    else if (y is IEnumerator inner && !(y is CustomYieldInstruction))
+                    else if (yielded is IEnumerator inner && !(yielded is CustomYieldInstruction))
                     {
                         var child = new Coroutine(co.owner, inner);
                         co.nested = child;

@@ -11,14 +11,14 @@ namespace UnityEngine
         Transform transformValue;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, false, false) { }
-        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
+        public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
             foreach (var type in components)
                 if (!typeof(Transform).IsAssignableFrom(type)) CreateComponent(type);
             Engine.Refresh(this);
         }
-        internal GameObject(string name, bool rect, bool quiet)
+        internal GameObject(string name, bool rect)
         {
             this.name = name;
             transformValue = rect ? new RectTransform() : new Transform();
@@ -143,7 +143,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             for (var t = transformValue; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T found && found != null) return found;
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T found) return found;
             return default;
         }
 

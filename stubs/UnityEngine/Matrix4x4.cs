@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Matrix4x4, a 4x4 float matrix (fields mRowColumn)
 // that multiplies column vectors, as Unity's does.
 using System;
-using N = System.Numerics.Matrix4x4;
+using NumericsMatrix = System.Numerics.Matrix4x4;
 
 namespace UnityEngine
 {
@@ -15,22 +15,22 @@ namespace UnityEngine
 
         public float this[int row, int column]
         {
-            get => ToN()[column, row];
-            set { N n = ToN(); n[column, row] = value; this = FromN(n); }
+            get => ToNumerics()[column, row];
+            set { NumericsMatrix n = ToNumerics(); n[column, row] = value; this = FromNumerics(n); }
         }
 
         // System.Numerics multiplies row vectors, so its matrix is the transpose of this one
-        N ToN() => new N(m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33);
-        static Matrix4x4 FromN(N n) => new Matrix4x4
+        NumericsMatrix ToNumerics() => new NumericsMatrix(m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33);
+        static Matrix4x4 FromNumerics(NumericsMatrix n) => new Matrix4x4
         {
             m00 = n.M11, m10 = n.M12, m20 = n.M13, m30 = n.M14, m01 = n.M21, m11 = n.M22, m21 = n.M23, m31 = n.M24,
             m02 = n.M31, m12 = n.M32, m22 = n.M33, m32 = n.M34, m03 = n.M41, m13 = n.M42, m23 = n.M43, m33 = n.M44
         };
 
-        public Matrix4x4 inverse => N.Invert(ToN(), out N inv) ? FromN(inv) : zero;
-        public Matrix4x4 transpose => FromN(N.Transpose(ToN()));
+        public Matrix4x4 inverse => NumericsMatrix.Invert(ToNumerics(), out NumericsMatrix inv) ? FromNumerics(inv) : zero;
+        public Matrix4x4 transpose => FromNumerics(NumericsMatrix.Transpose(ToNumerics()));
 
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => FromN(b.ToN() * a.ToN());
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => FromNumerics(b.ToNumerics() * a.ToNumerics());
 
         public Vector3 MultiplyPoint(Vector3 p)
         {

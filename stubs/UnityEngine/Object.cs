@@ -27,8 +27,8 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => Alive(o);
         public static bool operator ==(Object a, Object b)
         {
-            bool la = Alive(a), lb = Alive(b);
-            if (!la || !lb) return la == lb;
+            bool aliveA = Alive(a), aliveB = Alive(b);
+            if (!aliveA || !aliveB) return aliveA == aliveB;
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
@@ -65,7 +65,7 @@ namespace UnityEngine
 
         static GameObject CopyHierarchy(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name, src.transform is RectTransform, true);
+            var go = new GameObject(src.name, src.transform is RectTransform);
             map[src] = go;
             go.tag = src.tag;
             go.layer = src.layer;

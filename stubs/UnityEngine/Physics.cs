@@ -53,7 +53,7 @@ namespace UnityEngine
             get
             {
                 for (var t = transform; t != null; t = t.parent)
-                    if (t.gameObject.GetComponent<Rigidbody>() is Rigidbody rb && rb != null) return rb;
+                    if (t.gameObject.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
                 return null;
             }
         }
@@ -156,7 +156,7 @@ namespace UnityEngine
             return len < 1E-12f ? a : a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len);
         }
 
-        // smallest value of a convex function on [lo, hi], and where
+        // where a convex function on [lo, hi] is smallest
         static float MinimumAt(Func<float, float> f, float lo, float hi)
         {
             for (int i = 0; i < 80; i++)

@@ -142,7 +142,7 @@ namespace Host
             troop.color = Color.blue;
             go.AddComponent<MergeController>();
             var box = go.AddComponent<BoxCollider>();          // what the player's finger presses on
-            box.size = new Vector3(GridSize * 7, 0.2f, GridSize * 7);
+            box.size = new Vector3(GridSize * Global.GRID_COLS, 0.2f, GridSize * Global.GRID_ROWS);
             box.center = GridPosition(3, 3);
             var container = go.AddComponent<BattleGridContainer>();
             troop.gridContainer = container;

@@ -28,7 +28,7 @@ namespace ArmyClash.Tests
 
         static int WatchAdsCount => PlayerDataManager.Instance.PlayerData.watchAdsCount;
 
-        // J8
+        // Double coins by a reward ad.
         [Fact]
         public void DoubleCoinsAdStartsFiveMinutesThatSurviveARestart()
         {
@@ -100,7 +100,7 @@ namespace ArmyClash.Tests
             Assert.Matches(@"time_text: 0[45]:\d\d", Run("screen"));
         }
 
-        // J21
+        // Ads from the config through the Uparpu adapter and the SDK.
         [Fact]
         public void AdsRunFromTheConfigThroughUparpuAndTheSdk()
         {
@@ -119,7 +119,7 @@ namespace ArmyClash.Tests
             Run("call DoubleCoinsDialog Claim");
             Assert.Equal(1, Logged("[Umeng] event Uparpu_RewardedVideo_Show {position=MainUiDoubleCoinsRewardAd}"));
             Assert.Equal(1, WatchAdsCount);
-            Assert.Contains("\"watchAdsCount\":1", PlayerPrefs.GetString("playerData"));
+            Assert.Contains("\"watchAdsCount\":1", PlayerPrefs.GetString(PlayerDataManager.PLAYER_DATA_KEY));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ArmyClash.Tests
 {
-    /// <summary>The field: buying soldiers and grids, dragging squads, and the dialogs that give squads (J2–J4, J9, J11, J12).</summary>
+    /// <summary>The field: buying soldiers and grids, dragging squads, and the dialogs that give squads.</summary>
     public class FieldTests : GameTest
     {
         // ---------------------------------------------------------------- saves and looks
@@ -26,13 +26,13 @@ namespace ArmyClash.Tests
         /// </summary>
         static Action Save(int coin, int level = 3, Action<PlayerData> edit = null, params (int row, int col, int squadId, int level)[] squads) => () =>
         {
-            var grids = new PlayerGridData[49];
-            for (int i = 0; i < 49; i++)
-                grids[i] = new PlayerGridData { row = i / 7, col = i % 7, opened = i / 7 >= 2 && i / 7 <= 4 && i % 7 >= 2 && i % 7 <= 4 };
+            var grids = new PlayerGridData[Global.GRID_ROWS * Global.GRID_COLS];
+            for (int i = 0; i < Global.GRID_ROWS * Global.GRID_COLS; i++)
+                grids[i] = new PlayerGridData { row = i / Global.GRID_COLS, col = i % Global.GRID_COLS, opened = i / Global.GRID_COLS >= 2 && i / Global.GRID_COLS <= 4 && i % Global.GRID_COLS >= 2 && i % Global.GRID_COLS <= 4 };
             foreach (var s in squads)
             {
-                grids[s.row * 7 + s.col].squadId = s.squadId;
-                grids[s.row * 7 + s.col].level = s.level;
+                grids[s.row * Global.GRID_COLS + s.col].squadId = s.squadId;
+                grids[s.row * Global.GRID_COLS + s.col].level = s.level;
             }
             var data = new PlayerData { currentLevel = level, coin = coin, playerGridDatas = grids };
             edit?.Invoke(data);
@@ -68,7 +68,7 @@ namespace ArmyClash.Tests
 
         static Image TipIcon => UIManager.Instance.moveSquadTips.tipsImage;
 
-        // ---------------------------------------------------------------- J2 buy a soldier
+        // ---------------------------------------------------------------- buy a soldier
 
         [Fact]
         public void BuySoldierDealsACardAndClaimPutsItOnTheFirstEmptyGrid()
@@ -141,7 +141,7 @@ namespace ArmyClash.Tests
             Assert.Contains("bottom_buySoldier/coinsBuy/price: 385", Run("screen"));
         }
 
-        // ---------------------------------------------------------------- J3 buy a grid
+        // ---------------------------------------------------------------- buy a grid
 
         [Fact]
         public void BuyGridOpensTheNextGridOfTheTable()
@@ -169,7 +169,7 @@ namespace ArmyClash.Tests
                 int coins = Saved().coin;
                 Run("call MainUi BuyGrid");
                 var data = Saved();
-                Assert.True(data.GetGrid(table[n].gridIndex / 7, table[n].gridIndex % 7).opened, "grid of row " + n);
+                Assert.True(data.GetGrid(table[n].gridIndex / Global.GRID_COLS, table[n].gridIndex % Global.GRID_COLS).opened, "grid of row " + n);
                 Assert.Equal(n, data.playerGridDatas.Count(g => g.opened));
                 Assert.Equal(coins - table[n].baseCost, data.coin);
             }
@@ -191,7 +191,7 @@ namespace ArmyClash.Tests
             Assert.False(Grid(1, 3).Available);
         }
 
-        // ---------------------------------------------------------------- J4 move, swap and merge
+        // ---------------------------------------------------------------- move, swap and merge
 
         [Fact]
         public void DragMovesSwapsAndMergesSquads()
@@ -256,7 +256,7 @@ namespace ArmyClash.Tests
             AssertFieldFollowsSave();
         }
 
-        // ---------------------------------------------------------------- J9 daily login
+        // ---------------------------------------------------------------- daily login
 
         [Theory]
         [InlineData("Claim", 1)]
@@ -281,7 +281,7 @@ namespace ArmyClash.Tests
             AssertFieldFollowsSave();
         }
 
-        // ---------------------------------------------------------------- J11 unlock a soldier kind
+        // ---------------------------------------------------------------- unlock a soldier kind
 
         [Theory]
         [InlineData(true)]     // the level before was passed: the card row slides to the archer
@@ -331,7 +331,7 @@ namespace ArmyClash.Tests
             Assert.Equal(new[] { 100, 200, 300 }, dealt.OrderBy(x => x));
         }
 
-        // ---------------------------------------------------------------- J12 free soldier after many fights
+        // ---------------------------------------------------------------- free soldier after many fights
 
         [Theory]
         [InlineData("Claim", true)]

@@ -12,16 +12,16 @@ using Xunit;
 
 namespace ArmyClash.Tests
 {
-    /// <summary>J5 fight a level, J6 collect after it, J7 triple coins by ad, J10 daily tasks.</summary>
+    /// <summary>Fighting a level, collecting after it, tripling the coins by an ad, and the daily tasks.</summary>
     public class FightTests : GameTest
     {
-        const string Three = "UI/FightUi/daily_objectives/ads_level/three_button";
+        const string ThreeButton = "UI/FightUi/daily_objectives/ads_level/three_button";
 
         /// <summary>A save at that level with these squads (row, col, squadId, level) on open grids.</summary>
         static void Save(int level, int fightAdLevel = 1, int adCount = 0, params (int row, int col, int squad, int lv)[] squads)
         {
             var data = new PlayerData { currentLevel = level, coin = 300, fightAdLevel = fightAdLevel, currentFightAdCount = adCount };
-            data.playerGridDatas = Enumerable.Range(0, 49).Select(i => new PlayerGridData { row = i / 7, col = i % 7 }).ToArray();
+            data.playerGridDatas = Enumerable.Range(0, Global.GRID_ROWS * Global.GRID_COLS).Select(i => new PlayerGridData { row = i / Global.GRID_COLS, col = i % Global.GRID_COLS }).ToArray();
             if (squads.Length == 0) squads = new[] { (3, 3, 100, 1), (2, 3, 100, 1) };
             foreach (var (row, col, squad, lv) in squads)
             {
@@ -278,11 +278,11 @@ namespace ArmyClash.Tests
             Start();
             Run("wait 3");
             var coins = FightCoins(FightToEnd());
-            Run("call FightUi ThriceButtonClick " + Three);
+            Run("call FightUi ThriceButtonClick " + ThreeButton);
             var screen = Run("screen");
             Assert.Equal(coins * 3, FightCoins(screen));                     // AdsLevel 1: x3
             Assert.Contains("ads_level/ProgressBar/progress_text: 1/3", screen);
-            Assert.False(GameObject.Find(Three).GetComponent<Button>().interactable);
+            Assert.False(GameObject.Find(ThreeButton).GetComponent<Button>().interactable);
             Run("call FightUi NextButtonClick");
             Assert.Equal(1, SavedPlayer().currentFightAdCount);
             Assert.Equal(300 + coins * 3, SavedPlayer().coin);
@@ -297,7 +297,7 @@ namespace ArmyClash.Tests
             Start(() => Save(1, adLevel, count));
             Run("wait 3");
             FightToEnd();
-            Run("call FightUi ThriceButtonClick " + Three);
+            Run("call FightUi ThriceButtonClick " + ThreeButton);
             var saved = SavedPlayer();
             Assert.Equal(nextLevel, saved.fightAdLevel);
             Assert.Equal(0, saved.currentFightAdCount);

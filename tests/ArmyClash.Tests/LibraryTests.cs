@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ArmyClash.Tests
 {
-    /// <summary>The library pieces (J25): tables, state machine, encryption, opponent search, pools, ambient scripts.</summary>
+    /// <summary>The library pieces: tables, state machine, encryption, opponent search, pools, ambient scripts.</summary>
     public class LibraryTests : GameTest
     {
         public class Row : TemplateObject

@@ -22,7 +22,7 @@ using Xunit;
 
 namespace ArmyClash.Tests
 {
-    /// <summary>Settings, buy-coins, debug panel, tutorial, remote config, tracking and services (J17–J24).</summary>
+    /// <summary>Settings, buy-coins, debug panel, tutorial, remote config, tracking and services.</summary>
     public class ServicesTests : GameTest, IDisposable
     {
         // ErrorReport posts to ERROR_REPORT_URL: in this test process a port of this machine, never the code's own server
@@ -42,7 +42,7 @@ namespace ArmyClash.Tests
             Directory.Delete(_dir, true);
         }
 
-        // ---------------------------------------------------------------- J17 settings and feedback
+        // ---------------------------------------------------------------- settings and feedback
 
         [Fact]
         public void SoundAndShakeSwitchesAreSavedMuteThePooledSourcesAndSurviveARestart()
@@ -111,7 +111,7 @@ namespace ArmyClash.Tests
             else Assert.Equal(0, vibrations);
         }
 
-        // ---------------------------------------------------------------- J18 buy coins
+        // ---------------------------------------------------------------- buy coins
 
         [Fact]
         public void BuyCoinsDialogLogsPriceAndAmountAndCloses()
@@ -129,7 +129,7 @@ namespace ArmyClash.Tests
             Assert.NotNull(GameObject.Find("UI/MainUi/startFightButton"));
         }
 
-        // ---------------------------------------------------------------- J19 debug panel
+        // ---------------------------------------------------------------- debug panel
 
         [Fact]
         public void DebugPanelAppliesAndSavesTypedLevelAndCoinsAndRefusesANonNumber()
@@ -154,7 +154,7 @@ namespace ArmyClash.Tests
             Assert.Contains("UI/MainUi/coins/coins_count: 800", screen);
         }
 
-        // ---------------------------------------------------------------- J20 tutorial
+        // ---------------------------------------------------------------- tutorial
 
         [Fact]
         public void TutorialShowsItsStepsOnePerTapThenHides()
@@ -192,7 +192,7 @@ namespace ArmyClash.Tests
             Assert.DoesNotContain("UI/Guide/mask", screen);
         }
 
-        // ---------------------------------------------------------------- J22 remote config
+        // ---------------------------------------------------------------- remote config
 
         [Fact]
         public void FailedConfigFetchRetriesEveryFiveSecondsWithDefaultsUntilLoadedThenSavesTheLabel()
@@ -244,7 +244,7 @@ namespace ArmyClash.Tests
             Assert.Equal(expected, group.GetConfigByLabel(label).userLabel);
         }
 
-        // ---------------------------------------------------------------- J23 tracking
+        // ---------------------------------------------------------------- tracking
 
         [Fact]
         public void GameEventsAndLevelsReachUmengThroughDataTrackingManager()
@@ -275,7 +275,7 @@ namespace ArmyClash.Tests
             Assert.Equal(sent, Printed(() => tracker.trackLevel(type, "4")).Trim());
         }
 
-        // ---------------------------------------------------------------- J24 services
+        // ---------------------------------------------------------------- services
 
         [Theory]
         [InlineData(true)]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ArmyClash.Tests
 {
-    /// <summary>The shop (J13), daily best goods (J14), free zone (J15) and the soldier attributes by ads (J16).</summary>
+    /// <summary>The shop, daily best goods, free zone and the soldier attributes by ads.</summary>
     public class ShopTests : GameTest
     {
         const string FreeZoneFirstStart = "<#FREE_ZONE_FIRST_LAST_START_TIME_KEY#>";
@@ -20,11 +20,11 @@ namespace ArmyClash.Tests
         // after a reward ad the next is loaded only some seconds later
         const string AdReload = "wait 12";
 
-        static PlayerData Save() => JsonUtility.FromJson<PlayerData>(PlayerPrefs.GetString("playerData"));
+        static PlayerData Saved() => JsonUtility.FromJson<PlayerData>(PlayerPrefs.GetString(PlayerDataManager.PLAYER_DATA_KEY));
 
-        static PlayerGridData[] Squads() => Save().playerGridDatas.Where(g => g.opened && g.squadId != 0).ToArray();
+        static PlayerGridData[] Squads() => Saved().playerGridDatas.Where(g => g.opened && g.squadId != 0).ToArray();
 
-        static int EmptyGrids() => Save().playerGridDatas.Count(g => g.opened && g.squadId == 0);
+        static int EmptyGrids() => Saved().playerGridDatas.Count(g => g.opened && g.squadId == 0);
 
         static int FieldSquads() => UnityEngine.Object.FindObjectsOfType<PlayerBattleSquad>().Length;
 
@@ -55,7 +55,7 @@ namespace ArmyClash.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("InterstitialShowCount"));
 
             Run("call ShopUi BuyButtonClick 2");
-            Assert.Equal(150300, Save().coin);
+            Assert.Equal(150300, Saved().coin);
             Assert.Contains(Squads(), g => g.squadId == 600 && g.level == 5);
             Assert.Single(Squads(), g => g.level == 3);
             Run("call ShopUi BuyButtonClick 3");
@@ -82,7 +82,7 @@ namespace ArmyClash.Tests
 
             Run("call ShopUi BuyButtonClick 2");        // two squads and coins: nothing of it is given
             Assert.Contains("阵位不足，请合成士兵或购买新阵位", Run("screen"));
-            Assert.Equal(300, Save().coin);
+            Assert.Equal(300, Saved().coin);
             Assert.Equal(9, Squads().Length);
         }
 
@@ -95,7 +95,7 @@ namespace ArmyClash.Tests
 
             Run("call ShopUIDailyBestGoodsView OnButtonClick 2");
             Run("wait 1");
-            Assert.Equal(new[] { 0, 1, 0 }, Save().bestGoodsState);
+            Assert.Equal(new[] { 0, 1, 0 }, Saved().bestGoodsState);
             var tree = Run("tree UI/ShopUi/daily_best_goods");
             Assert.Matches(@"item_1 \[\] [^\n]*\n(    [^\n]*\n)*    cd \[", tree);
             Assert.Matches(@"item_2 \[\] [^\n]*\n(    [^\n]*\n)*    bought \[", tree);
@@ -117,7 +117,7 @@ namespace ArmyClash.Tests
             Run("wait 1");
             Run("call ShopUi Back");
             Assert.Contains(",1]", PlayerPrefs.GetString(Global.DAILY_BEST_GOODS_LIST_KEY));
-            var keys = new[] { "playerData", Global.DAILY_BEST_GOODS_LIST_KEY, BestGoodsStart, BestGoodsCdStart };
+            var keys = new[] { PlayerDataManager.PLAYER_DATA_KEY, Global.DAILY_BEST_GOODS_LIST_KEY, BestGoodsStart, BestGoodsCdStart };
             var saved = keys.Select(k => PlayerPrefs.GetString(k)).ToArray();
             Action restore = () => { for (int i = 0; i < keys.Length; i++) PlayerPrefs.SetString(keys[i], saved[i]); };
 
@@ -140,7 +140,7 @@ namespace ArmyClash.Tests
                 PlayerPrefs.SetString(BestGoodsCdStart, Stamp(DateTime.Now.AddMinutes(-2)));
             });
             Assert.DoesNotContain(",1]", PlayerPrefs.GetString(Global.DAILY_BEST_GOODS_LIST_KEY));
-            Assert.Equal(new[] { 0, 0, 0 }, Save().bestGoodsState);
+            Assert.Equal(new[] { 0, 0, 0 }, Saved().bestGoodsState);
             Assert.Matches(@"daily_best_goods/time: 0(8:00:00|7:59:5\d)", Run("screen"));
             Assert.Equal(3, Regex.Matches(Run("tree UI/ShopUi/daily_best_goods"), @"button \[").Count);
         }
@@ -157,7 +157,7 @@ namespace ArmyClash.Tests
             Run("call ShopUiFreeZoneView OnButtonClick 3");
             Run("wait 1");
 
-            Assert.Equal(490, Save().coin);
+            Assert.Equal(490, Saved().coin);
             Assert.Equal("1#1#1#190", PlayerPrefs.GetString(Global.FREE_ZONE_GOODS_LIST_KEY));
             var screen = Run("screen");
             Assert.Matches(@"item_1/time/time_text: 00:0(5:00|4:5\d)", screen);
@@ -228,8 +228,8 @@ namespace ArmyClash.Tests
         public void AttributeGainsRestartFromTheSavedAdCountAndBuffEveryStat()
         {
             Start();
-            string save = PlayerPrefs.GetString("playerData").Replace("\"watchAdsCount\":0", "\"watchAdsCount\":65");
-            OpenShop(() => PlayerPrefs.SetString("playerData", save));
+            string save = PlayerPrefs.GetString(PlayerDataManager.PLAYER_DATA_KEY).Replace("\"watchAdsCount\":0", "\"watchAdsCount\":65");
+            OpenShop(() => PlayerPrefs.SetString(PlayerDataManager.PLAYER_DATA_KEY, save));
 
             // rows 1-21 done (blade hp, attack, attack speed), row 22 (blade move speed) at 2 of 3
             var rows = Regex.Matches(Run("screen"), @"GainItem\(Clone\)/progress/progress_text: (.*)");
@@ -242,7 +242,7 @@ namespace ArmyClash.Tests
             Assert.Equal(1f, blade.moveVelocity, 3);
 
             Run("call ShopUiFreeZoneView OnButtonClick 3");
-            Assert.Equal(66, Save().watchAdsCount);
+            Assert.Equal(66, Saved().watchAdsCount);
             Assert.Equal(0.05f, Global.Instance.solidersBuff[0].moveSpeed, 3);
             Assert.Equal(0.05f, Global.Instance.solidersBuff[1].attackSpeed, 3);
             Assert.Equal(0f, Global.Instance.solidersBuff[1].moveSpeed);

@@ -671,12 +671,6 @@ namespace DefaultNamespace
             (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         /// <summary>
-        /// The same day eight hours later: the epoch as a UTC+8 clock reads it.
-        /// </summary>
-        private readonly DateTime Jan1stBeiJing1970 = new DateTime
-            (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
-        
-        /// <summary>
         /// Whole seconds since Jan1st1970 from the UTC clock, truncated.
         /// </summary>
         private long CurrentTimeSeconds() => (long)(DateTime.UtcNow - Jan1st1970).TotalSeconds;
